@@ -1,0 +1,10 @@
+namespace Core.Connectivity
+{
+    /// <summary>
+    /// Exposes connectivity state to thunks.
+    /// </summary>
+    public interface IConnectivityStateContainer
+    {
+        ConnectivityState ConnectivityState { get; }
+    }
+}

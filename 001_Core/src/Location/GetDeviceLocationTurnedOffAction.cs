@@ -1,0 +1,11 @@
+using Core.Redux;
+
+namespace Core.Location
+{
+    /// <summary>
+    /// Dispatched when location services are turned off.
+    /// </summary>
+    public class GetDeviceLocationTurnedOffAction : IAction
+    {
+    }
+}

@@ -1,0 +1,71 @@
+namespace Core.Media
+{
+    using System.Collections.Generic;
+    using Redux;
+    using System.Linq;
+    using Actions;
+    using BuilderImmutableObject;
+    
+    public class DeviceMediaReducer : IReducer<DeviceMediaState>
+    {
+        /// <summary>
+        /// Media collection changes always produce new read-only lists.
+        /// </summary>
+        public DeviceMediaState Reduce(DeviceMediaState previousState, IAction action)
+        {
+            if (action is GetMediaCompleteAction takePhotoCompletedAction)
+            {
+                var newCollection = new List<DeviceMediaInfo>();
+                // Union removes paths already held, but every entry, old ones included, is rebuilt
+                // with the new provider type.
+                previousState.MediaCollection.Select(collection => collection.Path)
+                    .Union(takePhotoCompletedAction.PhotoPaths)
+                    .ToList()
+                    .ForEach(path => newCollection.Add(new DeviceMediaInfo(path, takePhotoCompletedAction.ProviderType)));
+
+                return Builder.Set(previousState, v => v.MediaCollection, newCollection.AsReadOnly())
+                      .Set(v => v.StatusName, StatusName.Success)
+                      .Set(v => v.ErrorMessage, null)
+                      .Build();
+            }
+
+            if (action is GetMediaFailedAction getMediaFailedAction)
+            {
+                var errorMessage = getMediaFailedAction.ErrorMessage;
+
+                return Builder.Set(previousState, v => v.StatusName, StatusName.Error)
+                              .Set(v => v.ErrorMessage, errorMessage)
+                              .Build();
+            }
+
+            if (action is GetMediaStartAction)
+            {
+                return Builder.Set(previousState, v => v.StatusName, StatusName.Getting)
+                              .Build();
+            }
+
+            if (action is MediaSendCompleteAction)
+            {
+                // After sending, the collection is emptied and status reset to Empty.
+                return Builder.Set(previousState, v => v.StatusName, StatusName.Empty)
+                              .Set(v => v.MediaCollection, (new List<DeviceMediaInfo>()).AsReadOnly())
+                              .Set(v => v.ErrorMessage, null)
+                              .Build();
+            }
+
+            if (action is RemovePhotoAction removePhotoAction)
+            {
+                // Removes every entry with that path; an unknown path leaves the contents
+                // unchanged but still builds a new list.
+                var newCollection = previousState.MediaCollection
+                    .Select(media => media)
+                    .Where(media => media.Path != removePhotoAction.PhotoPath).ToList();
+
+                return Builder.Set(previousState, v => v.MediaCollection, newCollection.AsReadOnly())
+                    .Build();
+            }
+
+            return previousState;
+        }
+    }
+}

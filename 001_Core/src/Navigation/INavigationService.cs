@@ -1,0 +1,10 @@
+namespace Core.Navigation
+{
+    /// <summary>
+    /// Performs navigation.
+    /// </summary>
+    public interface INavigationService
+    {
+        void Navigate();
+    }
+}

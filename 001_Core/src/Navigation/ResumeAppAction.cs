@@ -1,0 +1,14 @@
+namespace Core.Navigation
+{
+    using Core.Redux;
+
+    /// <summary>
+    /// Clears IsAppSuspended.
+    /// </summary>
+    public class ResumeAppAction : IAction
+    {
+        public ResumeAppAction()
+        {
+        }
+    }
+}

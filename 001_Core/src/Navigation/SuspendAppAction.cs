@@ -1,0 +1,14 @@
+namespace Core.Navigation
+{
+    using Core.Redux;
+
+    /// <summary>
+    /// Sets IsAppSuspended.
+    /// </summary>
+    public class SuspendAppAction : IAction
+    {
+        public SuspendAppAction()
+        {
+        }
+    }
+}

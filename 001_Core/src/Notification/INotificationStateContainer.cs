@@ -1,0 +1,10 @@
+namespace Core.Notification
+{
+    /// <summary>
+    /// Exposes notification state.
+    /// </summary>
+    public interface INotificationStateContainer
+    {
+        NotificationState NotificationState { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.Util
+{
+    /// <summary>
+    /// Suspends the running application.
+    /// </summary>
+    public interface IAppLifecycle
+    {
+        void SuspendApplication();
+    }
+}

@@ -1,0 +1,11 @@
+using Core.Redux;
+
+namespace MobileAlert.CategorySet
+{
+    /// <summary>
+    /// Create action on categories set metadata fetch start.
+    /// </summary>
+    public class GetCategorySetMetadataStartAction : IAction
+    {
+    }
+}

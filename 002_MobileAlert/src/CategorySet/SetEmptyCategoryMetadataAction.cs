@@ -1,0 +1,11 @@
+using Core.Redux;
+
+namespace MobileAlert.CategorySet
+{
+    /// <summary>
+    /// Create action on cancel categories set load.
+    /// </summary>
+    public class SetEmptyCategoryMetadataAction : IAction
+    {
+    }
+}

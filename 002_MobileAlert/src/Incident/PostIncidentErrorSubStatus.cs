@@ -1,0 +1,12 @@
+namespace MobileAlert.Incident
+{
+    /// <summary>
+    /// Tells which part of sending an incident failed; None means no failure.
+    /// </summary>
+    public enum PostIncidentErrorSubStatus
+    {
+        None,
+        MediaSendFailed,
+        DataSendFailed
+    }
+}

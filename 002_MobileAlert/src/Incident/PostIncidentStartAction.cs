@@ -1,0 +1,11 @@
+using Core.Redux;
+
+namespace MobileAlert.Incident
+{
+    /// <summary>
+    /// Marks the start of sending; the reducer sets the status to Pending.
+    /// </summary>
+    public class PostIncidentStartAction : IAction
+    {
+    }
+}

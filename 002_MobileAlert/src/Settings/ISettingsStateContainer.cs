@@ -1,0 +1,10 @@
+namespace MobileAlert.Settings
+{
+    public interface ISettingsStateContainer
+    {
+        /// <summary>
+        /// Exposes the settings part of the store state.
+        /// </summary>
+        SettingsState SettingsState { get; }
+    }
+}
