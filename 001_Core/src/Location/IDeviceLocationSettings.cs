@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 namespace Core.Location
 {
@@ -10,5 +11,7 @@ namespace Core.Location
         bool GetIsLocationEnabled();
         void OpenLocationSettings();
         void ForceLocationPermissionPrompt(Action performOnAuthorizationChange);
+        /// <summary>Turns location on, or asks the user to.</summary>
+        Task EnableLocation();
     }
 }
