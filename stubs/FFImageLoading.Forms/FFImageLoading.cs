@@ -40,6 +40,9 @@ namespace FFImageLoading.Forms
 
 namespace FFImageLoading.Forms.Args
 {
+    public class SuccessEventArgs : EventArgs
+    {
+    }
 }
 
 namespace FFImageLoading.Work

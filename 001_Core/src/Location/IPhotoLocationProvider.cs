@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Core.Location
@@ -8,5 +9,10 @@ namespace Core.Location
     public interface IPhotoLocationProvider
     {
         Task<GeoLocation> GetLocationFromPhoto(string photoPath);
+
+        /// <summary>
+        /// One entry per photo, in order; null where a photo has no position.
+        /// </summary>
+        Task<GeoLocation[]> GetDeviceGeoLocationFromPhotos(IEnumerable<string> photoPaths);
     }
 }

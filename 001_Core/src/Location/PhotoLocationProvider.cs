@@ -5,6 +5,7 @@ using PCLStorage;
 using System.IO;
 using System.Linq;
 using System.Globalization;
+using System.Collections.Generic;
 
 namespace Core.Location
 {
@@ -87,6 +88,11 @@ namespace Core.Location
             return locationFromMetadata;
         }
         
+        public Task<GeoLocation[]> GetDeviceGeoLocationFromPhotos(IEnumerable<string> photoPaths)
+        {
+            return Task.WhenAll(photoPaths.Select(GetLocationFromPhoto));
+        }
+
         /// <summary>
         /// Converts degrees, minutes and seconds to decimal degrees, for example 10, 30, 36 gives
         /// 10 + 0.5 + 0.01 = 10.51.

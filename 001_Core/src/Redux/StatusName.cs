@@ -16,6 +16,8 @@ namespace Core.Redux
         LocationOutOfAreaOfInterest = 8,
         SuccessButOutdated = 9,
         Deleting = 10,
-        TurnedOff = 11
+        TurnedOff = 11,
+        NoOp = 12,
+        Refreshed = 13
     }
 }

@@ -181,7 +181,7 @@ namespace MobileAlert.CategorySet
                     var statusName = state.CategoriesSetMetadata.StatusName;
                     // The |= latches the flag. Once the sets have been Loaded or NoOp, a later
                     // status such as Loading or Error never clears it.
-                    IsCategorySetFetched |= statusName == StatusName.Loaded || statusName == StatusName.NoOp;
+                    IsCategorySetFetched |= statusName == StatusName.Success || statusName == StatusName.NoOp;
                     if (!IsCategorySetFetched && CategorySetsMetadata == null)
                     {
                         IsBusy = true;
@@ -209,7 +209,7 @@ namespace MobileAlert.CategorySet
             ApplicationStore.DistinctUntilChanged(state => state.LocationState.StatusName).Subscribe(state =>
             {
                 // Like the category flag, this latches true on the first Loaded and never resets.
-                IsLocationFetched |= state.LocationState.StatusName == StatusName.Loaded;
+                IsLocationFetched |= state.LocationState.StatusName == StatusName.Success;
                 if (!IsLocationFetched && CategorySetsMetadata == null)
                 {
                     IsBusy = true;
@@ -225,7 +225,7 @@ namespace MobileAlert.CategorySet
                 var value = state.CategoriesSetMetadata.Value.Items.ToList();
                 // The list is replaced only when its contents differ, so an equal reload does not
                 // re-raise the setter or reset the customer name.
-                if ((statusName == StatusName.Loaded || statusName == StatusName.Refreshed || statusName == StatusName.NoOp) &&
+                if ((statusName == StatusName.Success || statusName == StatusName.Refreshed || statusName == StatusName.NoOp) &&
                     (CategorySetsMetadata == null ||
                      !CategorySetsMetadata.SequenceEqual(value)))
                 {
@@ -273,7 +273,7 @@ namespace MobileAlert.CategorySet
                             isLocationErrorShown = true;
                         }
                     }
-                    else if (Device.RuntimePlatform == Device.iOS && locationPermission == PermissionStatus.NotAsked && !isLocationToastShown && CategorySetsMetadata != null)
+                    else if (Device.RuntimePlatform == Device.iOS && locationPermission == PermissionStatus.Disabled && !isLocationToastShown && CategorySetsMetadata != null)
                     {
                         ShowLocationTurnedOffToast();
                         StartLocationTurnedOffToast();
@@ -291,7 +291,7 @@ namespace MobileAlert.CategorySet
 
                 // This blocking error is used only while no categories have been shown yet; after
                 // that the repeating toast is used.
-                if (statusName == StatusName.Unavailable && CategorySetsMetadata == null && !isLocationErrorShown)
+                if (statusName == StatusName.Timeout && CategorySetsMetadata == null && !isLocationErrorShown)
                 {
                     notificationService.ShowNotification(AppResource.noLocationError, AppResource.noLocationErrorTitle,
                         () =>
@@ -307,8 +307,8 @@ namespace MobileAlert.CategorySet
                 // and isLocationToastShown prevents a second timer start.
                 var locationTurnedOffError = Device.RuntimePlatform == Device.iOS &&
                                              state.PermissionState[RequiredPermission.Location].Value ==
-                                             PermissionStatus.NotAsked && !isLocationToastShown && CategorySetsMetadata != null;
-                var gpsTurnedOffError = Device.RuntimePlatform == Device.Android && state.LocationState.StatusName == StatusName.NoOutOfDate && !isLocationToastShown && CategorySetsMetadata != null;
+                                             PermissionStatus.Disabled && !isLocationToastShown && CategorySetsMetadata != null;
+                var gpsTurnedOffError = Device.RuntimePlatform == Device.Android && state.LocationState.StatusName == StatusName.TurnedOff && !isLocationToastShown && CategorySetsMetadata != null;
                 if (locationTurnedOffError || gpsTurnedOffError)
                 {
                     ShowLocationTurnedOffToast();
@@ -316,7 +316,7 @@ namespace MobileAlert.CategorySet
                 }
 
                 // A successful fix ends the toast cycle.
-                if (statusName == StatusName.Loaded && isLocationToastShown)
+                if (statusName == StatusName.Success && isLocationToastShown)
                 {
                     StopLocationTurnedOffToast();
                 }
@@ -326,11 +326,11 @@ namespace MobileAlert.CategorySet
                 .Subscribe(state =>
                 {
                     IsNetworkAvailable = state.ConnectivityState.IsNetworkAvailable;
-                    var isLocationAvailable = state.LocationState.StatusName == StatusName.Loaded;
+                    var isLocationAvailable = state.LocationState.StatusName == StatusName.Success;
                     Log.Information("Categories view model is location available {0}", isLocationAvailable);
                     // The fetch waits for both a network and a location fix, and is skipped while
                     // one is already loading, so reconnecting triggers at most one request.
-                    if (IsNetworkAvailable && isLocationAvailable && CategorySetsMetadata == null && state.CategoriesSetMetadata.StatusName != StatusName.Loading)
+                    if (IsNetworkAvailable && isLocationAvailable && CategorySetsMetadata == null && state.CategoriesSetMetadata.StatusName != StatusName.Getting)
                     {
                         applicationStore.Dispatch(categorySetMetadataActionCreator.GetMetadata());
                     }
@@ -362,7 +362,7 @@ namespace MobileAlert.CategorySet
                         {
                             isNewIosPermissionCycle = true;
                         }
-                        else if (locationPermission == PermissionStatus.NotAsked && permissionClicked < 2 && isNewIosPermissionCycle)
+                        else if (locationPermission == PermissionStatus.Disabled && permissionClicked < 2 && isNewIosPermissionCycle)
                         {
                             isNewIosPermissionCycle = false;
                             ApplicationStore.Dispatch(settingsActionCreator.WriteSetting("LocatePermissionCalledNumber",
@@ -371,11 +371,11 @@ namespace MobileAlert.CategorySet
                             // through the permission state in the store.
                             deviceLocationSettings.ForceLocationPermissionPrompt(() => { });
                         }
-                        else if (locationPermission == PermissionStatus.NotAsked)
+                        else if (locationPermission == PermissionStatus.Disabled)
                         {
                             ShowLocationTurnedOffAlert();
                         }
-                        else if (locationPermission == PermissionStatus.Approved)
+                        else if (locationPermission == PermissionStatus.Granted)
                         {
                             CancelLocationTurnedOffAlert();
                         }
@@ -390,11 +390,11 @@ namespace MobileAlert.CategorySet
                     {
                         // GPS off with nothing loaded gets the blocking alert. Once categories
                         // exist, the constructor's toast covers the same case.
-                        if (state.LocationState.StatusName == StatusName.NoOutOfDate && CategorySetsMetadata == null)
+                        if (state.LocationState.StatusName == StatusName.TurnedOff && CategorySetsMetadata == null)
                         {
                             ShowLocationTurnedOffAlert();
                         }
-                        else if(state.LocationState.StatusName == StatusName.Loaded && isLocationTurnedOffErrorShown)
+                        else if(state.LocationState.StatusName == StatusName.Success && isLocationTurnedOffErrorShown)
                         {
                             CancelLocationTurnedOffAlert();
                         }

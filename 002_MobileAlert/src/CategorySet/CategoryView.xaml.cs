@@ -72,7 +72,7 @@ namespace MobileAlert.CategorySet
         {
             grid = new Grid {HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center};
             editedIcon = new CircleIcon(true);
-            predefinedIcon = new CircleIcon();
+            predefinedIcon = new CircleIcon(false);
             categoryName = new Label { FontSize = 14, TextColor = Color.White, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.Start, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center};
             CategoryButtonBackground = new Frame {HasShadow = false, CornerRadius = 60};
 

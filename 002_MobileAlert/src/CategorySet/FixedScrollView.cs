@@ -1,5 +1,6 @@
 using MobileAlert.Controls;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 
 namespace MobileAlert.CategorySet
 {

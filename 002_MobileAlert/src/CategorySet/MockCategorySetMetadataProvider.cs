@@ -33,7 +33,7 @@ namespace MobileAlert.CategorySet
 
             for (int i = 0; i <= 30; i++)
             {
-                categoriesList.Add(new Category(i, $"mock_{i}", string.Empty));
+                categoriesList.Add(new Category(i, $"mock_{i}", string.Empty, null, i, null));
             }
 
             var categories = new List<CategorySetMetadataItem>() { new CategorySetMetadataItem(1, "1", categoriesList, 1, "Demko 1", sit), new CategorySetMetadataItem(2, "2", categoriesList, 2, "Demko 2", sit) };

@@ -175,17 +175,17 @@ namespace MobileAlert.Common
 				(Setting<string>) null,
 				(Setting<string>) null,
 				(Setting<EulaState>) null,
-				StatusName.NotStarted,
+				StatusName.Empty,
 				new Setting<int> (false, false, 0));
 
-			var locationState = new Core.Redux.AsyncOperationState<GeoLocation> (StatusName.NotStarted, null);
+			var locationState = new Core.Redux.AsyncOperationState<GeoLocation> (StatusName.Empty, null);
 
 			// All three required permissions start as NotStarted/Unknown, so a lookup by any of
 			// them finds an entry from the first dispatch on.
 			var permissionState = new Dictionary< RequiredPermission, Core.Redux.AsyncOperationState<PermissionStatus> > {
-				{RequiredPermission.LocationPermission, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.NotStarted, PermissionStatus.Unknown)},
-				{RequiredPermission.PhotoPermission, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.NotStarted, PermissionStatus.Unknown)},
-				{RequiredPermission.CameraPermission, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.NotStarted, PermissionStatus.Unknown)},
+				{RequiredPermission.Location, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.Empty, PermissionStatus.Unknown)},
+				{RequiredPermission.Photos, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.Empty, PermissionStatus.Unknown)},
+				{RequiredPermission.Camera, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.Empty, PermissionStatus.Unknown)},
 			}.ToImmutableDictionary();
 
 			// Culture and country list stay null until the device-data actions fill them.
@@ -194,17 +194,17 @@ namespace MobileAlert.Common
 			var categorySetPrivacyPolicyStoreState = new CategorySetPrivacyPolicyStoreState ((IEnumerable<CategorySetPrivacyPolicyAcceptation>) null);
 			// The incident payload exists, but its six fields are null and both sub-statuses are
 			// None.
-			var incidentState = new Core.Redux.AsyncOperationState<IncidentState> (StatusName.NotStarted, new IncidentState (
+			var incidentState = new Core.Redux.AsyncOperationState<IncidentState> (StatusName.Empty, new IncidentState (
 				null, null, null, null, null, null,
 				PostIncidentPendingAction.PostIncidentSubStatus.None,
 				PostIncidentErrorSubStatus.None));
-			var categorySetMetadataState = new Core.Redux.AsyncOperationState<CategorySetMetadata> (StatusName.NotStarted, null);
+			var categorySetMetadataState = new Core.Redux.AsyncOperationState<CategorySetMetadata> (StatusName.Empty, null);
 			// Notifications start with an empty queue, not null.
 			var notificationState = new NotificationState (new Queue<Notification> ());
 			// Connectivity starts as false until the first connectivity action reports otherwise.
 			var connectivityState = new ConnectivityState(false);
 			// Device media starts with an empty read-only list and a null third argument.
-			var deviceMediaState = new DeviceMediaState (new List<DeviceMediaInfo> ().AsReadOnly (), StatusName.NotStarted, null);
+			var deviceMediaState = new DeviceMediaState (new List<DeviceMediaInfo> ().AsReadOnly (), StatusName.Empty, null);
 
 			// Navigation state is null at start; the navigation reducer has to handle a null
 			// previous state.

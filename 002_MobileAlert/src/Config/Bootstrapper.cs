@@ -124,7 +124,7 @@ namespace MobileAlert.Config
                 // location can start the first fetch.
                 if (
                     state.LocationState.StatusName == StatusName.Success &&
-                    state.CategoriesSetMetadata.StatusName == StatusName.NotStarted
+                    state.CategoriesSetMetadata.StatusName == StatusName.Empty
                    )
                 {
                     applicationStore.Dispatch(categorySetMetadataActionCreator.GetMetadata());
@@ -234,7 +234,7 @@ namespace MobileAlert.Config
                 {
                     // This block only fetches when nothing has been fetched yet or the last fetch
                     // failed. The inner Success check is always true inside it.
-                    if (state.CategoriesSetMetadata.StatusName == StatusName.NotStarted || 
+                    if (state.CategoriesSetMetadata.StatusName == StatusName.Empty || 
                         state.CategoriesSetMetadata.StatusName == StatusName.Error)
                     {
                         if (state.CategoriesSetMetadata.StatusName != StatusName.Success &&
@@ -262,7 +262,7 @@ namespace MobileAlert.Config
             // The indexer assumes the permission state already holds an entry for Location.
             var permissionStatus = applicationStore.GetState().PermissionState[RequiredPermission.Location].Value;
             
-            if (currentStatus != StatusName.Success &&  permissionStatus == PermissionStatus.Allowed)
+            if (currentStatus != StatusName.Success &&  permissionStatus == PermissionStatus.Granted)
             {
                 await applicationStore.Dispatch(getDeviceLocationActionCreator.RequestDeviceLocation());
 
@@ -345,7 +345,7 @@ namespace MobileAlert.Config
                                // The timer is started once, when permission first becomes Allowed.
                                // The IsEnabled check prevents a second start after a repeated
                                // Allowed value.
-                               if (state.PermissionState[RequiredPermission.Location].Value == PermissionStatus.Allowed &&
+                               if (state.PermissionState[RequiredPermission.Location].Value == PermissionStatus.Granted &&
                                    !locationTimer.IsEnabled())
                                {
                                    locationTimer.Start();

@@ -40,7 +40,7 @@ namespace MobileAlert.Incident
 					// On failure, KeepMeInformed is turned back on, and the stored number and code
 					// are left in place so they stay consistent with the server.
 					await settingsActionCreator.WriteSetting("KeepMeInformed", true)(dispatch, getState);
-					dispatch(new DeletePhoneNumberCompletedAction(StatusName.Failed));
+					dispatch(new DeletePhoneNumberCompletedAction(StatusName.Error));
 				}
 			};
 		}

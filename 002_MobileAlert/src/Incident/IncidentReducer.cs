@@ -82,7 +82,7 @@ namespace MobileAlert.Incident
             {
                 // Only the status changes here; the previous Error and report fields are kept
                 // until the complete action arrives.
-                return Builder.Set(previousState, i => i.StatusName, StatusName.Pending)
+                return Builder.Set(previousState, i => i.StatusName, StatusName.Getting)
                               .Build();
             }
 

@@ -7,6 +7,7 @@ namespace MobileAlert.Incident
     {
         None,
         MediaSendFailed,
-        DataSendFailed
+        DataSendFailed,
+        MediaGeolocationFailed
     }
 }

@@ -6,7 +6,6 @@ using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
-using MobileAlert.Butler;
 using MobileAlert.Comment;
 using MobileAlert.Common;
 using MobileAlert.Navigation;
@@ -176,13 +175,13 @@ namespace MobileAlert.Incident
                         IsAnyPhotoAdded = true;
                         // Geolocation is read from the photos only when at least one came from a
                         // source other than the camera; an all-camera set skips the lookup.
-                        if (state.DeviceMediaState.MediaCollection.Any(mediaInfo => mediaInfo.ProviderType != ProviderType.Camera))
+                        if (state.DeviceMediaState.MediaCollection.Any(mediaInfo => mediaInfo.ProviderType != MediaProviderType.Camera))
                         {
                             // Location is requested to be enabled before checking it. If it is
                             // still off afterwards, no location action and no error are
                             // dispatched.
                             await deviceLocationSettings.EnableLocation();
-                            if(deviceLocationSettings.IsLocationEnabled())
+                            if(deviceLocationSettings.GetIsLocationEnabled())
                             {
                                 var geolocationResults = await photoLocationProvider.GetDeviceGeoLocationFromPhotos(photos);
                                 // The first photo with a location wins. When every result is null,
@@ -270,11 +269,11 @@ namespace MobileAlert.Incident
                     var status = (state as IIncidentStateContainer).IncidentState.StatusName;
                     // IsBusy is true only while the post is Pending. The label is reset to the
                     // initial message first, and the cases below then override it.
-                    IsBusy = status == StatusName.Pending;
+                    IsBusy = status == StatusName.Getting;
                     IsBusyLabel = AppResource.postIncidentInitialMessage;
                     switch (status)
                     {
-                        case StatusName.Done:
+                        case StatusName.Success:
                             IsBusyLabel = AppResource.postIncidentFinalMessage;
                             // After a successful post, the view navigates to the finish page and
                             // the local photo list is cleared. Clear empties the list in place and
@@ -302,12 +301,12 @@ namespace MobileAlert.Incident
                             break;
                         // Out-of-area and expired-app errors leave the screen entirely, returning
                         // to the root after the message.
-                        case StatusName.OutOfBounds:
+                        case StatusName.LocationOutOfAreaOfInterest:
                             IsBusyLabel = string.Empty;
                             notificationService.ShowNotification(AppResource.locationOutOfAreaOfInterestError, AppResource.locationOutOfAreaOfInterestErrorTitle, "OK");
                             this.ApplicationStore.Dispatch(new PopToRootAction());
                             break;
-                        case StatusName.ExpiredApp:
+                        case StatusName.SuccessButOutdated:
                             IsBusyLabel = string.Empty;
                             notificationService.ShowNotification(AppResource.configurationUpdatedError, AppResource.configurationUpdatedErrorTitle, "OK");
                             this.ApplicationStore.Dispatch(new PopToRootAction());
@@ -351,7 +350,7 @@ namespace MobileAlert.Incident
 
                     // Any location status other than Done re-arms the flag, so the
                     // missing-geolocation warning is shown at most once per Done status.
-                    if ((state as ILocationStateContainer).LocationState.StatusName != StatusName.Done)
+                    if ((state as ILocationStateContainer).LocationState.StatusName != StatusName.Success)
                     {
                         noPhotosGeolocationErrorShown = false;
                     }
@@ -359,7 +358,7 @@ namespace MobileAlert.Incident
                     {
                         // Warns only when photos exist but the finished location lookup produced
                         // no position.
-                        if (SelectedPhotos.Count > 0 && (state as ILocationStateContainer).LocationState.GeoLocation == null && !this.noPhotosGeolocationErrorShown)
+                        if (SelectedPhotos.Count > 0 && (state as ILocationStateContainer).LocationState.Value == null && !this.noPhotosGeolocationErrorShown)
                         {
                             notificationService.ShowNotification(AppResource.photosGeolocationMissingError, AppResource.photosGeolocationMissingErrorTitle, "OK");
                             noPhotosGeolocationErrorShown = true;

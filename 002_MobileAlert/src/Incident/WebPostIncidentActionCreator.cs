@@ -51,7 +51,7 @@ namespace MobileAlert.Incident
 				// a Failed completion and never leaves the pending state open.
 				if (!getState().ConnectivityState.IsNetworkAvailable)
 				{
-					dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Failed, new HttpRequestException()));
+					dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Error, new HttpRequestException()));
 					Serilog.Log.Information("No network");
 					return;
 				}
@@ -82,7 +82,7 @@ namespace MobileAlert.Incident
 						{
 							areAllTasksSucess = false;
 							Serilog.Log.Information("Send incident data error");
-							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Failed, PostIncidentErrorSubStatus.DataSendFailed));
+							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Error, PostIncidentErrorSubStatus.DataSendFailed));
 						}
 					}
 					else
@@ -95,7 +95,7 @@ namespace MobileAlert.Incident
 						{
 							areAllTasksSucess = false;
 							Serilog.Log.Information("Send incident data error");
-							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Failed, PostIncidentErrorSubStatus.DataSendFailed));
+							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Error, PostIncidentErrorSubStatus.DataSendFailed));
 							break;
 						}
 
@@ -103,7 +103,7 @@ namespace MobileAlert.Incident
 						{
 							areAllTasksSucess = false;
 							Serilog.Log.Information("Send incident media error");
-							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Failed, PostIncidentErrorSubStatus.MediaSendFailed));
+							dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Error, PostIncidentErrorSubStatus.MediaSendFailed));
 							break;
 						}
 					}
@@ -276,7 +276,7 @@ namespace MobileAlert.Incident
 			Serilog.Log.Information("Is incident without photo geolocation check");
 			// A null location counts as "without photo geolocation". An empty list is never true
 			// here, because All() on an empty list yields true.
-			return !incidentsToSend.All(incident => incident.Location != null && incident.Location.Origin == LocationOrigin.Photo);
+			return !incidentsToSend.All(incident => incident.Location != null && incident.Location.Origin == LocationOrigin.PHOTO);
 		}
 
 		private bool CheckIfCurrentCategoriesAreInsideAreaOfInterest(System.Func<MobileAlert.Common.IApplicationState> getState, List<MobileAlert.Incident.Incident> incidentsList, IEnumerable<CategorySetMetadataItem> currentCategoriesForIncident)

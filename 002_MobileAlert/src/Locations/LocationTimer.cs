@@ -56,7 +56,7 @@ namespace MobileAlert.Locations
         {
             // While the status is ALERT, Start does nothing, so the timer keeps whatever state it
             // had before the alert.
-            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.ALERT)
+            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to start the timer on victim screen, so return without starting it.
                 return;
@@ -81,7 +81,7 @@ namespace MobileAlert.Locations
         public void Stop()
         {
             // Do not stop while in ALERT
-            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.ALERT)
+            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to stop the timer on victim screen, so return without stopping it.
                 return;

@@ -125,7 +125,7 @@ namespace MobileAlert.Maps
             var geoLocation = ApplicationStore.GetState().LocationState.Value
                 .Set(v => v.Longitude, pos.Value.Longitude)
                 .Set(v => v.Latitude, pos.Value.Latitude)
-                .Set(v => v.Origin, LocationOrigin.Map)
+                .Set(v => v.Origin, LocationOrigin.MAP)
                 .Build();
                     
             // The incident location is dispatched before navigation, so the send page reads the
@@ -145,16 +145,16 @@ namespace MobileAlert.Maps
                 return;
                         
             notificationService.ShowCancellableNotification(
-                notificationMessage: AppResource.locationTurnedOffError,
-                notificationTitle: AppResource.locationTurnedOffTitle,
-                onDismissed: () =>
+                message: AppResource.locationTurnedOffError,
+                title: AppResource.locationTurnedOffTitle,
+                okCallback: () =>
                 {
                     deviceLocationSettings.OpenLocationSettings();
                     // Cleared only after the user dismisses the alert, so it can be shown again
                     // later.
                     isLocationTurnedOffErrorShown = false;
                 },
-                dismissText: "OK"
+                buttonTitle: "OK"
             );
                         
             isLocationTurnedOffErrorShown = true;
@@ -171,8 +171,8 @@ namespace MobileAlert.Maps
             // Computed before the null check below; StatusName is read without ?. and so needs
             // LocationState to be non-null.
             var isLocation = state.LocationState?.Value?.Longitude != null && state.LocationState?.Value?.Latitude != null;
-            var isStatusLocationReceived = state.LocationState.StatusName == StatusName.Complete;
-            var isStatusLocationFetching = state.LocationState.StatusName == StatusName.InProgress;
+            var isStatusLocationReceived = state.LocationState.StatusName == StatusName.Success;
+            var isStatusLocationFetching = state.LocationState.StatusName == StatusName.Getting;
             if (state.LocationState != null)
             {
                 // Coordinates count while still in progress, so the map moves as soon as a first
@@ -239,7 +239,7 @@ namespace MobileAlert.Maps
                 return;
             }
 
-            if (agreed == PermissionStatus.Allowed)
+            if (agreed == PermissionStatus.Granted)
             {
                 CancelLocationTurnedOffAlert();
             }
@@ -247,7 +247,7 @@ namespace MobileAlert.Maps
 
         void OnAndroidLocationChanged(IApplicationState state)
         {
-            if (state.LocationState.StatusName == StatusName.InProgress)
+            if (state.LocationState.StatusName == StatusName.Getting)
             {
                 // In progress with no coordinates is taken to mean location services are off.
                 if (state.LocationState?.Value?.Longitude == null
@@ -257,7 +257,7 @@ namespace MobileAlert.Maps
                 }
             }
             
-            if (state.LocationState.StatusName == StatusName.Complete && isLocationTurnedOffErrorShown)
+            if (state.LocationState.StatusName == StatusName.Success && isLocationTurnedOffErrorShown)
             {
                 CancelLocationTurnedOffAlert();
             }

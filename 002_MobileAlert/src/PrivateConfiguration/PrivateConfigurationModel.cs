@@ -80,8 +80,8 @@ namespace MobileAlert.PrivateConfiguration
             notificationService.ShowSubmitDialog(
                 AppResource.deleteConfigurationQuestion,
                                      AppResource.deleteConfiguration,
-                                                                 declineAction: () => { },
-                                                                     confirmAction: () =>
+                                                                 successCallback: () => { },
+                                                                     failureCallback: () =>
                                                                      {
                                                                          RemoveConfiguration();
                                                                      },

@@ -544,6 +544,23 @@ namespace MobileAlert.Resx {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to None of the photos holds a position. Locate the incident on the map..
+        /// </summary>
+        public static string photosGeolocationMissingError {
+            get {
+                return ResourceManager.GetString("photosGeolocationMissingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No position in the photos.
+        /// </summary>
+        public static string photosGeolocationMissingErrorTitle {
+            get {
+                return ResourceManager.GetString("photosGeolocationMissingErrorTitle", resourceCulture);
+            }
+        }
+                /// <summary>
         ///   Looks up a localized string similar to Pick Photo.
         /// </summary>
         public static string pickPhotoButtonLabel {

@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace MobileAlert.Settings
 {
-    [XamlCompilation(XamlCompilationOptions.Compile), XamlFilePath("Settings\\KeepMeInformedSettingsView.xaml")]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KeepMeInformedSettingsView : FadeableContentPage
     {
         public KeepMeInformedSettingsView()

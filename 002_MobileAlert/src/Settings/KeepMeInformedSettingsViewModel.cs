@@ -52,12 +52,12 @@ namespace MobileAlert.Settings
                 .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus)
                 .Subscribe(state =>
                 {
-                    if (((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Fail)
+                    if (((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Error)
                     {
                         toastMessagesService.ShowLongAlert(AppResource.keepMeInformedDataDeleteError);
                     }
 
-                    IsBusy = ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Loading;
+                    IsBusy = ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Deleting;
                 });
 
             ApplicationStore

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Input;
-using Core.ArgumentChecker;
 using Core.Location;
 using Core.Navigation;
 using Core.Redux;
