@@ -14,13 +14,8 @@ namespace MobileAlert.Settings
         private readonly string folder;
 
         public SettingsRepository()
-            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "settings"))
         {
-        }
-
-        public SettingsRepository(string folder)
-        {
-            this.folder = folder;
+            folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "settings");
         }
 
         private string PathOf(string key) => Path.Combine(folder, key + ".json");
