@@ -22,10 +22,13 @@ namespace MobileAlert.CategorySet
         /// <param name="height">New height of view.</param>
         protected override void OnSizeAllocated(double width, double height)
         {
-            // Assumes Content is a Grid; any other content makes the cast null and throws. A
-            // negative width is clamped to 0.
+            // Content is not there yet while the template sets its padding. A negative width is
+            // clamped to 0.
             base.OnSizeAllocated(width, height);
-            (Content as Grid).WidthRequest = width > 0 ? width : 0;
+            if (Content != null)
+            {
+                Content.WidthRequest = width > 0 ? width : 0;
+            }
         }
     }
 }
