@@ -29,7 +29,7 @@ namespace MobileAlert.Tests
             }
         }
 
-        private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+        private static string Configuration => new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
 
         public static string Program(string name) =>
             Path.Combine(Root, "stubs", name, "bin", Configuration, "net10.0", name + ".dll");
