@@ -200,6 +200,22 @@ namespace Host
         }
     }
 
+    /// <summary>
+    /// The phone's network: while DEVICE_OFFLINE is set, every request of the app fails to connect.
+    /// </summary>
+    public class DeviceNetwork : System.Net.IWebProxy
+    {
+        private static readonly Uri Unreachable = new Uri("http://127.0.0.1:9");
+
+        public System.Net.ICredentials Credentials { get; set; }
+
+        private static bool Offline => !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DEVICE_OFFLINE"));
+
+        public Uri GetProxy(Uri destination) => Offline ? Unreachable : destination;
+
+        public bool IsBypassed(Uri host) => !Offline;
+    }
+
     public class HostDeviceInfo : DeviceInfo
     {
         public override Size PixelScreenSize => new Size(1080, 1920);

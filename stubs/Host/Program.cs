@@ -40,6 +40,8 @@ namespace Host
                     ? Device.iOS : Device.Android;
                 Device.PlatformServices = new HostPlatformServices(mainLoop, platform);
                 Device.Info = new HostDeviceInfo();
+                System.Net.Http.HttpClient.DefaultProxy = new DeviceNetwork();
+                System.Net.WebRequest.DefaultWebProxy = System.Net.Http.HttpClient.DefaultProxy;
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new HostSystemResources());
                 DependencyService.RegisterSingleton<IAppLifecycle>(new HostAppLifecycle());
