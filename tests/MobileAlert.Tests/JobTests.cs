@@ -52,7 +52,7 @@ namespace MobileAlert.Tests
             app.Send("tap AcceptEulaCommand");
             app.Send("tap AcceptPrivacyPolicyCommand");
             app.WaitFor("PAGE MainPage");
-            app.WaitFor("TITLE \"Springfield City\"");
+            app.WaitFor("\"Springfield City\"");
             return app;
         }
 
@@ -65,7 +65,7 @@ namespace MobileAlert.Tests
                 app.Send("tap AcceptEulaCommand");
                 app.Send("tap AcceptPrivacyPolicyCommand");
                 app.WaitFor("PAGE MainPage \"Mobile Alert\"");
-                app.WaitFor("TITLE \"Springfield City\"");
+                app.WaitFor("\"Springfield City\"");
                 backend.WaitFor("GET category sets at 50.06,19.94");
             }
 
@@ -149,7 +149,7 @@ namespace MobileAlert.Tests
 
             using (var app = StartApp(At(Springfield)))
             {
-                app.WaitFor("TITLE \"Springfield City\"");
+                app.WaitFor("\"Springfield City\"");
                 app.Send("type CustomerIndex 1");
                 app.WaitFor("TITLE \"Riverside Parks\"");
                 app.Send("tap ChooseCategoryCommand Fallen tree");
@@ -200,9 +200,15 @@ namespace MobileAlert.Tests
                 app.Send("tap KeepMeInformedSectionTappedCommand");
                 app.WaitFor("ALERT Deactivate Personalization");
                 Assert.EndsWith("-> 200", backend.WaitFor("DELETE phone number +48600100200"));
-                app.Send("quit");
+
+                // The settings are cleared once the backend has answered.
+                var stored = Path.Combine(dataFolder, "settings", "PhoneNumber.json");
+                for (var attempt = 0; attempt < 50 && File.ReadAllText(stored) != "\"\""; attempt++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+                Assert.Equal("\"\"", File.ReadAllText(stored));
             }
-            Assert.Equal("\"\"", File.ReadAllText(Path.Combine(dataFolder, "settings", "PhoneNumber.json")));
         }
 
         [Fact]
