@@ -9,7 +9,6 @@ using Core.Connectivity;
 using Core.DeviceInfo;
 using Core.Location;
 using Core.Redux;
-using EZCompress1.Plugin.Abstractions;
 using MobileAlert.CategorySet;
 using MobileAlert.Common;
 using MobileAlert.DeviceData;
@@ -39,17 +38,6 @@ namespace MobileAlert.Tests
         private readonly IncidentRepository incidents;
         private readonly WebCategorySetMetadataProvider categorySets;
 
-        private class Copying : IEZCompress1
-        {
-            public Stream compressImage(Stream _image, int _compressAmount)
-            {
-                var copy = new MemoryStream();
-                _image.CopyTo(copy);
-                copy.Position = 0;
-                return copy;
-            }
-        }
-
         private class Phone : IDeviceInfoProvider
         {
             public DeviceInfo GetDeviceInfo() => new DeviceInfo("Android", "Phone");
@@ -60,7 +48,7 @@ namespace MobileAlert.Tests
             backend = fixture.Backend;
             urls = new UrlRepository(backend.Url);
             var serializer = new JsonSerializer { ContractResolver = new CamelCasePropertyNamesContractResolver() };
-            incidents = new IncidentRepository(new HttpClient(), urls, serializer, new Copying());
+            incidents = new IncidentRepository(new HttpClient(), urls, serializer, new Host.HostImageCompressor());
             categorySets = new WebCategorySetMetadataProvider(new HttpClient(), urls);
         }
 
