@@ -73,6 +73,14 @@ namespace MobileAlert.Tests
             {
                 Assert.StartsWith("PAGE MainPage", again.WaitFor("PAGE"));
             }
+
+            // Terms accepted in another version are asked for again.
+            var eula = Path.Combine(dataFolder, "settings", "Eula.json");
+            File.WriteAllText(eula, File.ReadAllText(eula).Replace(MobileAlert.Resx.Common.eulaVersion, "an older version"));
+            using (var newTerms = StartApp(At(Springfield)))
+            {
+                Assert.StartsWith("PAGE EulaPage", newTerms.WaitFor("PAGE"));
+            }
         }
 
         [Fact]
