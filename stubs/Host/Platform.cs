@@ -63,13 +63,8 @@ namespace Host
             done.Wait();
         }
 
-        /// <summary>Runs the function on the main thread and waits for its result.</summary>
-        public T Run<T>(Func<T> function)
-        {
-            var result = default(T);
-            Send(_ => result = function(), null);
-            return result;
-        }
+        /// <summary>Runs the action on the main thread and waits for it.</summary>
+        public void Run(Action action) => Send(_ => action(), null);
     }
 
     public class HostPlatformServices : IPlatformServices

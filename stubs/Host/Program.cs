@@ -55,7 +55,6 @@ namespace Host
 
                 app = new MobileAlert.App();
                 app.SendStart();
-                return true;
             });
         }
 
@@ -77,7 +76,7 @@ namespace Host
                 case "offline":
                 case "online":
                     Environment.SetEnvironmentVariable("DEVICE_OFFLINE", verb == "offline" ? "1" : null);
-                    mainLoop.Run(() => { ((EnvironmentConnectivity)CrossConnectivity.Current).Refresh(); return true; });
+                    mainLoop.Run(() => ((EnvironmentConnectivity)CrossConnectivity.Current).Refresh());
                     return true;
             }
 
@@ -93,7 +92,6 @@ namespace Host
                     case "resume": app.SendResume(); break;
                     default: Console.WriteLine("UNKNOWN " + line); break;
                 }
-                return true;
             });
             return true;
         }

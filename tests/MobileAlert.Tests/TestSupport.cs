@@ -87,9 +87,8 @@ namespace MobileAlert.Tests
         public string WaitFor(string text, int seconds = 30)
         {
             var deadline = DateTime.UtcNow.AddSeconds(seconds);
-            while (lines.TryTake(out var line, deadline - DateTime.UtcNow > TimeSpan.Zero ? deadline - DateTime.UtcNow : TimeSpan.Zero))
+            while (TryTake(deadline, out var line))
             {
-                Output.Add(line);
                 if (line.Contains(text))
                 {
                     return line;
@@ -102,11 +101,22 @@ namespace MobileAlert.Tests
         public List<string> Drain(int milliseconds)
         {
             var deadline = DateTime.UtcNow.AddMilliseconds(milliseconds);
-            while (lines.TryTake(out var line, deadline - DateTime.UtcNow > TimeSpan.Zero ? deadline - DateTime.UtcNow : TimeSpan.Zero))
+            while (TryTake(deadline, out _))
             {
-                Output.Add(line);
             }
             return Output;
+        }
+
+        /// <summary>The next printed line, kept in Output, if one comes before the deadline.</summary>
+        private bool TryTake(DateTime deadline, out string line)
+        {
+            var left = deadline - DateTime.UtcNow;
+            if (!lines.TryTake(out line, left > TimeSpan.Zero ? left : TimeSpan.Zero))
+            {
+                return false;
+            }
+            Output.Add(line);
+            return true;
         }
 
         public void Dispose()

@@ -1,3 +1,4 @@
+using BuilderImmutableObject;
 using Core.Redux;
 using MobileAlert.Eula;
 using MobileAlert.Settings.Actions;
@@ -22,13 +23,9 @@ namespace MobileAlert.Settings
                 case SaveSettingCompleteAction complete:
                     return With(previousState, complete.Key, isReading: false, isSaving: false, value: complete.Value, keepValue: false);
                 case DeletePhoneNumberStartAction _:
-                    return new SettingsState(previousState.UseMapToLocate, previousState.KeepMeInformed, previousState.Country,
-                        previousState.PhoneNumber, previousState.PhoneCode, previousState.Eula, StatusName.Deleting,
-                        previousState.LocatePermissionCalledNumber);
+                    return Builder.Set(previousState, v => v.DeletingPhoneNumberStatus, StatusName.Deleting).Build();
                 case DeletePhoneNumberCompletedAction completed:
-                    return new SettingsState(previousState.UseMapToLocate, previousState.KeepMeInformed, previousState.Country,
-                        previousState.PhoneNumber, previousState.PhoneCode, previousState.Eula, completed.StatusName,
-                        previousState.LocatePermissionCalledNumber);
+                    return Builder.Set(previousState, v => v.DeletingPhoneNumberStatus, completed.StatusName).Build();
                 default:
                     return previousState;
             }
