@@ -51,9 +51,17 @@ namespace MobileAlert.Tests
             app.WaitFor("PAGE EulaPage");
             app.Send("tap AcceptEulaCommand");
             app.Send("tap AcceptPrivacyPolicyCommand");
-            app.WaitFor("PAGE MainPage");
-            app.WaitFor("\"Springfield City\"");
+            WaitForSets(app);
             return app;
+        }
+
+        /// <summary>The main page with the sets of the position: its title, shown with the page or after it.</summary>
+        private static void WaitForSets(StubProgram app)
+        {
+            if (!app.WaitFor("PAGE MainPage").Contains("\"Springfield City\""))
+            {
+                app.WaitFor("TITLE \"Springfield City\"");
+            }
         }
 
         [Fact]
@@ -64,8 +72,7 @@ namespace MobileAlert.Tests
                 app.WaitFor("PAGE EulaPage");
                 app.Send("tap AcceptEulaCommand");
                 app.Send("tap AcceptPrivacyPolicyCommand");
-                app.WaitFor("PAGE MainPage \"Mobile Alert\"");
-                app.WaitFor("\"Springfield City\"");
+                WaitForSets(app);
                 backend.WaitFor("GET category sets at 50.06,19.94");
             }
 
@@ -157,7 +164,7 @@ namespace MobileAlert.Tests
 
             using (var app = StartApp(At(Springfield)))
             {
-                app.WaitFor("\"Springfield City\"");
+                WaitForSets(app);
                 app.Send("type CustomerIndex 1");
                 app.WaitFor("TITLE \"Riverside Parks\"");
                 app.Send("tap ChooseCategoryCommand Fallen tree");
