@@ -87,6 +87,7 @@ namespace Host
                     case "tap": Tap(argument); break;
                     case "type": Type(argument); break;
                     case "select": Select(argument); break;
+                    case "drag": Drag(argument); break;
                     case "back": app.MainPage?.SendBackButtonPressed(); break;
                     case "sleep": app.SendSleep(); break;
                     case "resume": app.SendResume(); break;
@@ -208,6 +209,22 @@ namespace Host
                 }
             }
             Console.WriteLine("NOT FOUND " + parts[0]);
+        }
+
+        /// <summary>Moves the visible region of the map on the page on top to that centre, keeping its span.</summary>
+        private void Drag(string argument)
+        {
+            var map = Elements(TopPage).OfType<Xamarin.Forms.Maps.Map>().FirstOrDefault();
+            var region = map?.VisibleRegion;
+            if (region == null)
+            {
+                Console.WriteLine("NOT FOUND map");
+                return;
+            }
+
+            var coordinates = (argument ?? "").Split(',').Select(part => double.Parse(part, CultureInfo.InvariantCulture)).ToArray();
+            map.SetVisibleRegion(new Xamarin.Forms.Maps.MapSpan(
+                new Xamarin.Forms.Maps.Position(coordinates[0], coordinates[1]), region.LatitudeDegrees, region.LongitudeDegrees));
         }
 
         private void Select(string text)

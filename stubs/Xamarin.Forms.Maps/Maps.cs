@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Forms.Maps: a map view with no tiles. MoveToRegion moves the visible region at once.
+// Stand-in for Xamarin.Forms.Maps: a map view with no tiles. MoveToRegion moves the visible region at once;
+// SetVisibleRegion moves it as the platform's map does under a finger.
 using System;
 
 namespace Xamarin.Forms.Maps
@@ -80,6 +81,11 @@ namespace Xamarin.Forms.Maps
         public void MoveToRegion(MapSpan mapSpan)
         {
             LastMoveToRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
+            SetVisibleRegion(mapSpan);
+        }
+
+        public void SetVisibleRegion(MapSpan mapSpan)
+        {
             VisibleRegion = mapSpan;
             OnPropertyChanged(nameof(VisibleRegion));
         }

@@ -169,12 +169,13 @@ namespace MobileAlert.Tests
                 app.WaitFor("TITLE \"Riverside Parks\"");
                 app.Send("tap ChooseCategoryCommand Fallen tree");
                 app.WaitFor("PAGE LocateOnMapPage");
+                app.Send("drag 50.15,20.05");
                 app.Send("tap LocateCommand");
                 app.WaitFor("PAGE SendIncidentPage \"Fallen tree\"");
                 app.Send("type Comment tree down");
                 app.Send("tap SendIncidentCommand");
                 app.WaitFor("PAGE FinishPage");
-                Assert.Contains("location 50.06,19.94", backend.WaitFor("POST incident stored: category \"Fallen tree\""));
+                Assert.Contains("location 50.15,20.05", backend.WaitFor("POST incident stored: category \"Fallen tree\""));
             }
         }
 
