@@ -120,7 +120,7 @@ namespace MobileAlert.Tests
         public void ReportOutsideTheSetsAreaOrOfflineIsNotSent()
         {
             var before = backend.Program.Drain(200).Count;
-            Assert.Equal(StatusName.Timeout, Send(Reporting(FarAway, true)).StatusName);
+            Assert.Equal(StatusName.LocationOutOfAreaOfInterest, Send(Reporting(FarAway, true)).StatusName);
             Assert.Equal(StatusName.Error, Send(Reporting(Springfield, false)).StatusName);
             Assert.DoesNotContain(backend.Program.Drain(500).Skip(before), line => line.StartsWith("POST incident stored"));
         }

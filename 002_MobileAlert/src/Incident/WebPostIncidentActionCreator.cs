@@ -60,11 +60,11 @@ namespace MobileAlert.Incident
 				var incidentsToSend = await GetIncidentsToSend(getState);
 
 				// Null here means the category check failed for the chosen location, not that
-				// nothing was pending. That is why it is reported as Timeout with a geolocation
-				// message.
+				// nothing was pending. That is why it is reported as out of the area of interest
+				// with a geolocation message.
 				if (incidentsToSend == null)
 				{
-					dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Timeout, new Exception("We can't handle this geolocation or some photo geolocation")));
+					dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.LocationOutOfAreaOfInterest, new Exception("We can't handle this geolocation or some photo geolocation")));
 					return;
 				}
 
