@@ -62,7 +62,7 @@ namespace MobileAlert.Info
 
         public ICommand GoToMobileAlertWebsiteCommand => GoToWebPage(Resx.Common.websiteMobileAlert, AppResource.infoPageTitle);
 
-        public ICommand GoToPrivacyPolicyWebsiteCommand => GoToWebPage(Resx.Common.websitePrivacyPolicy, AppResource.authorizeTextTitle);
+        public ICommand GoToPrivacyPolicyWebsiteCommand => GoToWebPage(Resx.Common.websitePrivacyPolicy, AppResource.websiteTitlePrivacyPolicy);
 
         public ICommand GoToCreditsWebsiteCommand => GoToWebPage(Resx.Common.websiteCredits, AppResource.websiteCreditsTitle);
 
