@@ -11,6 +11,7 @@ using Core.Navigation;
 using Core.Notification;
 using Core.Permission;
 using Core.Redux;
+using Core.Ui;
 using Core.Util;
 using Xunit;
 
@@ -174,6 +175,9 @@ namespace MobileAlert.Tests
             state = reducer.Reduce(state, new GetMediaCompleteAction(new[] { "a.jpg", "b.jpg" }, MediaProviderType.Gallery));
             state = reducer.Reduce(state, new GetMediaCompleteAction(new[] { "c.jpg" }, MediaProviderType.Camera));
             Assert.Equal(new[] { "a.jpg", "b.jpg", "c.jpg" }, state.MediaCollection.Select(m => m.Path));
+            // Photos already held keep the source they came from.
+            Assert.Equal(new[] { MediaProviderType.Gallery, MediaProviderType.Gallery, MediaProviderType.Camera },
+                state.MediaCollection.Select(m => m.ProviderType));
 
             state = reducer.Reduce(state, new RemovePhotoAction("b.jpg"));
             Assert.Equal(new[] { "a.jpg", "c.jpg" }, state.MediaCollection.Select(m => m.Path));
@@ -297,6 +301,48 @@ namespace MobileAlert.Tests
             Assert.Equal(19.94, locations[0].Longitude, 6);
             Assert.Equal(LocationOrigin.PHOTO, locations[0].Origin);
             Assert.Null(locations[1]);
+        }
+    }
+
+    public class ControlTests
+    {
+        private class Swipes : ISwipeGesturesActions
+        {
+            public readonly List<string> Seen = new List<string>();
+            public void OnSwipeLeft(Xamarin.Forms.View view) => Seen.Add("left");
+            public void OnSwipeRight(Xamarin.Forms.View view) => Seen.Add("right");
+            public void OnSwipeUp(Xamarin.Forms.View view) => Seen.Add("up");
+            public void OnSwipeDown(Xamarin.Forms.View view) => Seen.Add("down");
+        }
+
+        [Fact]
+        public void PanIsTheSwipeOfItsLongerAxis()
+        {
+            var view = new Xamarin.Forms.ContentView();
+            var swipes = new Swipes();
+            new SwipeGesturesRecognizer(view, swipes);
+            var pan = (Xamarin.Forms.IPanGestureController)view.GestureRecognizers.Single();
+            foreach (var (x, y) in new[] { (-30.0, 10.0), (5.0, -40.0), (10.0, 10.0) })
+            {
+                pan.SendPanStarted(view, 1);
+                pan.SendPan(view, x, y, 1);
+                pan.SendPanCompleted(view, 1);
+            }
+            Assert.Equal(new[] { "left", "up" }, swipes.Seen);
+        }
+
+        [Fact]
+        public void CircleButtonTapRunsTheCommandLastSetOnce()
+        {
+            var button = new CircleButton();
+            var runs = new List<string>();
+            button.ButtonCommand = new Xamarin.Forms.Command(() => runs.Add("first"));
+            button.ButtonCommand = new Xamarin.Forms.Command(() => runs.Add("second"));
+            foreach (var tap in ((Xamarin.Forms.Frame)button.Children[1]).GestureRecognizers.OfType<Xamarin.Forms.TapGestureRecognizer>())
+            {
+                tap.Command.Execute(null);
+            }
+            Assert.Equal(new[] { "second" }, runs);
         }
     }
 }

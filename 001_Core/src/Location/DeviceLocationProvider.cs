@@ -53,7 +53,7 @@ namespace Core.Location
                     .Set(v => v.Speed, position.Speed)
                     .Set(v => v.Altitude, position.Altitude)
                     .Set(v => v.AltitudeAccuracy, position.AltitudeAccuracy)
-                    .Set(v => v.Time, position.Timestamp.DateTime)
+                    .Set(v => v.Time, position.Timestamp.UtcDateTime)
                     .Set(v => v.Origin, LocationOrigin.SENSOR)
                     .Build();
 

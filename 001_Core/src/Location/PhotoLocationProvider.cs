@@ -61,7 +61,7 @@ namespace Core.Location
                             
                             // On a parse failure photoTime stays DateTime.MinValue, and the
                             // location is still created.
-                            DateTime.TryParseExact(metadata.DateTimeOriginal, "yyyy:MM:dd HH:mm:ss", CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime photoTime);
+                            DateTime.TryParseExact(metadata.DateTimeOriginal, "yyyy:MM:dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime photoTime);
 
                             // Only the coordinates and time come from the photo; the five zero
                             // arguments fill the remaining measurements.

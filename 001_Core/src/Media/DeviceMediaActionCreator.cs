@@ -126,6 +126,8 @@ namespace Core.Media
                     {
                         var message = "Cannot get permission. Exception occured. " + e.Message;
                         dispatch(new GetPermissionCompleteAction(RequiredPermission.Storage, PermissionStatus.Unknown, new Exception(message), StatusName.Error));
+                        // The failure stands: no success completion follows it.
+                        return;
                     }
 
                     dispatch(new GetPermissionCompleteAction(RequiredPermission.Storage, statuses[RequiredPermission.Storage], null, StatusName.Success));

@@ -15,11 +15,11 @@ namespace Core.Media
         {
             if (action is GetMediaCompleteAction takePhotoCompletedAction)
             {
-                var newCollection = new List<DeviceMediaInfo>();
-                // Union removes paths already held, but every entry, old ones included, is rebuilt
-                // with the new provider type.
-                previousState.MediaCollection.Select(collection => collection.Path)
-                    .Union(takePhotoCompletedAction.PhotoPaths)
+                var newCollection = previousState.MediaCollection.ToList();
+                // Entries already held keep their provider type; only paths not held yet are added
+                // with the new one.
+                takePhotoCompletedAction.PhotoPaths
+                    .Except(previousState.MediaCollection.Select(collection => collection.Path))
                     .ToList()
                     .ForEach(path => newCollection.Add(new DeviceMediaInfo(path, takePhotoCompletedAction.ProviderType)));
 

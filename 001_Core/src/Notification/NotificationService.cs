@@ -45,11 +45,11 @@ namespace Core.Notification
 
         public void ShowNotification(string message, string title, string buttonTitle = "OK")
         {
+            // The flag is set before the alert is posted to the main thread and cleared there
+            // after it, so notifications queued meanwhile wait for it.
+            this.isNotificationShown = true;
             Device.BeginInvokeOnMainThread(async () =>
             {
-                // The flag is set and cleared on the main thread around the awaited alert so
-                // queued notifications wait for it.
-                this.isNotificationShown = true;
                 await Application.Current.MainPage.DisplayAlert(title, message, buttonTitle);
                 this.isNotificationShown = false;
                 // Dequeuing here produces a new state, which drives the subscription to show the
@@ -60,9 +60,9 @@ namespace Core.Notification
 
         public void ShowNotification(string message, string title, Action callback, string buttonTitle = "OK")
         {
+            this.isNotificationShown = true;
             Device.BeginInvokeOnMainThread(async () =>
             {
-                this.isNotificationShown = true;
                 await Application.Current.MainPage.DisplayAlert(title, message, buttonTitle);
                 this.isNotificationShown = false;
                 // No HideNotificationAction here, so the notification stays at the head unless the
@@ -87,8 +87,7 @@ namespace Core.Notification
         }
 
         /// <summary>
-        /// Note the mapping: a false result, the cancel button, runs successCallback; true, the ok
-        /// button, runs failureCallback.
+        /// The ok button runs successCallback; the cancel button runs failureCallback.
         /// </summary>
         public void ShowSubmitDialog(string message, string title, Action successCallback, Action failureCallback, string okButton = "Yes", string cancelButton = "No")
         {
@@ -97,7 +96,7 @@ namespace Core.Notification
                 this.isNotificationShown = true;
                 var result = await Application.Current.MainPage.DisplayAlert(title, message, okButton, cancelButton);
                 this.isNotificationShown = false;
-                if (!result)
+                if (result)
                 {
                     successCallback();
                 }

@@ -33,7 +33,8 @@ namespace Core.Ui
             {
                 var control = (CircleButton) bindable;
                 // The recognizer reads ButtonCommand when tapped, so it always runs the command
-                // currently set.
+                // currently set; the one added before is removed, so a tap runs it once.
+                control.button.GestureRecognizers.Clear();
                 control.button.GestureRecognizers.Add(new TapGestureRecognizer()
                 {
                     Command = new Command(() => ExecuteButtonCommand(control))
@@ -139,9 +140,12 @@ namespace Core.Ui
 
                 // Tilts the icon 20 degrees one way, back, then the other way and back.
                 Task.Run(() => control.buttonBackgroundImage.RotateTo(20, 150))
-                    .ContinueWith(t1 => control.buttonBackgroundImage.RotateTo(0, 150))
-                    .ContinueWith(t2 => control.buttonBackgroundImage.RotateTo(-20, 150))
+                    .ContinueWith(t1 => control.buttonBackgroundImage.RotateTo(0, 150)).Unwrap()
+                    .ContinueWith(t2 => control.buttonBackgroundImage.RotateTo(-20, 150)).Unwrap()
                     .ContinueWith(t3 => control.buttonBackgroundImage.RotateTo(0, 150));
+
+                // A tap that is not allowed only plays the error animation.
+                return;
             }
 
             control.ButtonCommand.Execute(null);

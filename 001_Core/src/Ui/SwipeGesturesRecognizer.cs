@@ -25,9 +25,9 @@ namespace Core.Ui
         {
             var view = (View)sender;
 
-            if (panUpdatedEventArgs.StatusType == GestureStatus.Started)
+            if (panUpdatedEventArgs.StatusType == GestureStatus.Running)
             {
-                // Offsets are captured only when the pan starts, then compared when it completes.
+                // Offsets are taken while the pan runs, then compared when it completes.
                 x = panUpdatedEventArgs.TotalX;
                 y = panUpdatedEventArgs.TotalY;
             }

@@ -121,6 +121,8 @@ namespace Core.Ui
             mediaPlaceholderView.Children.Clear();
             mediaIndicatorsLayout.Children.Clear();
             mediaNumberView.IsVisible = false;
+            // No child is shown now, so the next index set always recomputes visibility.
+            currentIndex = -1;
         }
 
         private static void ItemSourceChanged(BindableObject bindable, object oldValue, object newValue)
@@ -128,15 +130,14 @@ namespace Core.Ui
             var gallery = (SwipeablePhotosGallery) bindable;
             var itemsSource = (ICollection<string>) newValue;
 
-            // A null or empty source returns before clearing, so the previous photos and dots stay
-            // on screen.
+            // Clearing first stops photos and dots from piling up across source changes, and
+            // leaves nothing on screen for a null or empty source.
+            gallery.ClearGalleryView();
             if (itemsSource == null || !itemsSource.Any())
             {
                 return;
             }
 
-            // Clearing first stops photos and dots from piling up across source changes.
-            gallery.ClearGalleryView();
             foreach (var item in itemsSource)
             {
                 // Items whose template does not yield a CachedImage add no child, so there can be
@@ -156,8 +157,7 @@ namespace Core.Ui
         private void BuildMediaNumberIndicators(int amount, int selected)
         {
             // Starts on the last photo: with 3 paths, index 2 is shown and the third dot is
-            // selected. If that index equals the stored one, the setter returns early and
-            // visibility is left as it was.
+            // selected.
             CurrentIndex = selected;
             for (int index = 0; index < amount; index++)
             {
@@ -197,7 +197,7 @@ namespace Core.Ui
         public async void OnSwipeLeft(View view)
         {
             var previouscachedImage = mediaPlaceholderView.Children.ElementAtOrDefault(currentIndex) as CachedImage;
-            if ( currentIndex + 1 >= ItemSource.Count || previouscachedImage == null )
+            if ( previouscachedImage == null || currentIndex + 1 >= ItemSource.Count )
             {
                 return;
             }
@@ -256,14 +256,15 @@ namespace Core.Ui
                 return;
             }
 
-            // The image is left moved up and half size after the command runs; nothing here
-            // restores it.
             await Task.WhenAll(currentImage.TranslateTo(0, -500, 300), currentImage.ScaleTo(0.5, 300));
 
             // The cast needs a FileImageSource, which a plain file path string converts to, and
             // throws for any other source.
             var file = (FileImageSource) currentImage.Source;
             SwipeUpCallback?.Execute(file.File);
+            // The image is put back in place and full size after the command runs.
+            currentImage.TranslationY = 0;
+            currentImage.Scale = 1;
         }
 
         /// <summary>

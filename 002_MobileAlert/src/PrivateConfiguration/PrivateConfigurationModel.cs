@@ -80,11 +80,11 @@ namespace MobileAlert.PrivateConfiguration
             notificationService.ShowSubmitDialog(
                 AppResource.deleteConfigurationQuestion,
                                      AppResource.deleteConfiguration,
-                                                                 successCallback: () => { },
-                                                                     failureCallback: () =>
+                                                                 successCallback: () =>
                                                                      {
                                                                          RemoveConfiguration();
                                                                      },
+                                                                     failureCallback: () => { },
                                                                          AppResource.removeButtonTitle, AppResource.cancelLabel);
         }
 
