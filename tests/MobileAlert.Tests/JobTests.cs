@@ -88,6 +88,16 @@ namespace MobileAlert.Tests
             {
                 Assert.StartsWith("PAGE EulaPage", newTerms.WaitFor("PAGE"));
             }
+
+            // With no sets stored and a fix not accurate enough, only the start's token sync asks for sets.
+            File.Delete(Path.Combine(dataFolder, "settings", "CategorySetMetadata.json"));
+            File.WriteAllText(eula, File.ReadAllText(eula).Replace("an older version", MobileAlert.Resx.Common.eulaVersion));
+            var fetchedBefore = backend.Drain(500).Count(line => line.StartsWith("GET category sets"));
+            using (var rough = StartApp(At("50.06,19.94,150")))
+            {
+                rough.WaitFor("PAGE MainPage");
+                Assert.Equal(1, backend.Drain(5000).Count(line => line.StartsWith("GET category sets")) - fetchedBefore);
+            }
         }
 
         [Fact]

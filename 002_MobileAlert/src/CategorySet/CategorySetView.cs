@@ -28,14 +28,15 @@ namespace MobileAlert.CategorySet
         }
 
         /// <summary>
-        /// Setting null swaps in a one-colour array holding the app's MainAccentColor resource.
+        /// Never set, or set to null, it is a one-colour array holding the app's MainAccentColor
+        /// resource.
         /// </summary>
         public static readonly BindableProperty ItemColorsArrayProperty =
             BindableProperty.Create("ItemColorsArray", typeof(Color[]), typeof(CategorySetView), propertyChanged:
                 (bindable, oldValue, newValue) => {
                     ((CategorySetView)bindable).ItemColorsArray = (Color[])newValue
                         ?? new Color[] {(Color)Application.Current.Resources["MainAccentColor"]};
-                });
+                }, defaultValueCreator: bindable => new Color[] {(Color)Application.Current.Resources["MainAccentColor"]});
 
         public Color[] ItemColorsArray
         {
@@ -62,7 +63,7 @@ namespace MobileAlert.CategorySet
         static void ItemSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var sView = ((CategorySetView)bindable);
-            var itemTemplate = (List<Category>)newValue;
+            var itemTemplate = ((ICollection)newValue)?.Cast<Category>();
 
             int i = 0;
             // A null source leaves the current children as they are.

@@ -448,6 +448,11 @@ namespace MobileAlert.CategorySet
             if (!isCategoryChosen)
             {
                 notificationService.CancelLastCancellableNotification();
+                // The shared flag was taken by the location-off alert, so it goes with it.
+                if (isLocationTurnedOffErrorShown)
+                {
+                    isLocationErrorShown = false;
+                }
                 isLocationTurnedOffErrorShown = false;
             }
         }

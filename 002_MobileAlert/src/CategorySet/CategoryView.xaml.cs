@@ -129,8 +129,8 @@ namespace MobileAlert.CategorySet
 
             grid.HeightRequest = CategoryTileSize;
             grid.WidthRequest = CategoryTileSize;
-            // Rows are added on every binding change, so rebinding the same view keeps adding rows
-            // to the grid.
+            // The rows are set anew on every binding change.
+            grid.RowDefinitions.Clear();
             grid.RowDefinitions.Add(new RowDefinition() { Height = CategoryTileSize });
             grid.RowDefinitions.Add(new RowDefinition { Height = 100 });
 
@@ -140,8 +140,9 @@ namespace MobileAlert.CategorySet
             // radius of 60.
             CategoryButtonBackground.CornerRadius = (float)(CategoryTileSize / 2);
 
-            // A new recognizer is added on each binding change; the command and parameter are
+            // The recognizer is replaced on each binding change; the command and parameter are
             // captured as they are now, so a command set later does not reach this recognizer.
+            categoryButton.GestureRecognizers.Clear();
             categoryButton.GestureRecognizers.Add(new TapGestureRecognizer { Command = CategoryPressedCommand, CommandParameter = category, NumberOfTapsRequired = 1 });
         }
     }

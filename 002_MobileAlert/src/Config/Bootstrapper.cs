@@ -9,6 +9,7 @@ using Core.Location;
 using Core.Navigation;
 using Core.Permission;
 using Core.Redux;
+using Core.Util;
 using FFImageLoading;
 using FFImageLoading.Forms.Args;
 using FFImageLoading.Svg.Platform;
@@ -60,6 +61,7 @@ namespace MobileAlert.Config
         private readonly IDeviceLocationSettings deviceLocationSettings;
         private readonly INativeCultureInfoProvider nativeCultureInfoProvider;
         private System.Timers.Timer permissionCheckTimer;
+        private IDisposable locationPermissionSubscription;
 
         public Bootstrapper(ICheckPermissionActionCreator checkPermissionActionCreator, 
                             INavigationService navigationService,
@@ -113,18 +115,29 @@ namespace MobileAlert.Config
             DispatchFirstPageBasedOnIsEulaAccepted();
 
             // Navigation is triggered only when the navigation stack changes, not on every state
-            // change.
-            applicationStore.DistinctUntilChanged(state => new { state.NavigationState.NavigationStack }).Subscribe(state => { navigationService.Navigate(); });
+            // change. It moves pages, so a stack changed on another thread is navigated on the
+            // main thread.
+            applicationStore.DistinctUntilChanged(state => new { state.NavigationState.NavigationStack }).Subscribe(state =>
+            {
+                if (ThreadUtils.IsOnMainThread)
+                {
+                    navigationService.Navigate();
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(navigationService.Navigate);
+                }
+            });
 
             // refresh categories if it is the first start and dependencies are met
             applicationStore.DistinctUntilChanged(state => new { state.LocationState }).Subscribe(state =>
             {
-                // This handler runs alongside the one in GetCategorySetMetedataFromRepository,
-                // which also checks accuracy. This one does not check accuracy, so any successful
-                // location can start the first fetch.
+                // This handler runs alongside the one in GetCategorySetMetedataFromRepository, and
+                // like it fetches only for a location accurate enough.
                 if (
                     state.LocationState.StatusName == StatusName.Success &&
-                    state.CategoriesSetMetadata.StatusName == StatusName.Empty
+                    state.CategoriesSetMetadata.StatusName == StatusName.Empty &&
+                    state.LocationState.Value?.Accuracy < categorySetMetadataMinLocationAccuracy
                    )
                 {
                     applicationStore.Dispatch(categorySetMetadataActionCreator.GetMetadata());
@@ -161,6 +174,8 @@ namespace MobileAlert.Config
             // CheckPermissions and GetLocation.
             locationTimer?.Stop();
             permissionCheckTimer?.Stop();
+            // GetLocation subscribes to the permission again on resume.
+            locationPermissionSubscription?.Dispose();
         }
 
         public void OnResume()
@@ -169,8 +184,8 @@ namespace MobileAlert.Config
             CheckInternetConnection();
             applicationStore.Dispatch(new ResumeAppAction());
 
-            // CheckPermissions and GetLocation both subscribe to the store again. Every resume
-            // adds one more permission subscription.
+            // GetLocation subscribes to the permission again, in place of the subscription
+            // disposed on sleep.
             CheckPermissions();
             GetLocation();
 
@@ -339,7 +354,7 @@ namespace MobileAlert.Config
         private void GetLocation()
         {
             // Wait for permission to be allowed before starting location
-            applicationStore.DistinctUntilChanged(state => new { state.PermissionState[RequiredPermission.Location].Value })
+            locationPermissionSubscription = applicationStore.DistinctUntilChanged(state => new { state.PermissionState[RequiredPermission.Location].Value })
                 .Subscribe(state =>
                            {
                                // The timer is started once, when permission first becomes Allowed.

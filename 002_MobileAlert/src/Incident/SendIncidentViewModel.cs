@@ -205,10 +205,9 @@ namespace MobileAlert.Incident
                 });
 
 
-            // The key reads DeviceMediaState without a null check, unlike the handler below it.
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {state.DeviceMediaState.StatusName})
+                    new {state.DeviceMediaState?.StatusName})
                 .Subscribe(state =>
                 {
                     if (state.DeviceMediaState == null)

@@ -81,23 +81,23 @@ namespace MobileAlert.Maps
         }
         
         /// <summary>
-        /// Exactly one of these subscriptions is added per call, and neither goes into
-        /// Subscribtions, so Destroy does not cancel them.
+        /// Exactly one of these subscriptions is added per call, into Subscribtions, so Destroy
+        /// cancels them.
         /// </summary>
         public void AfterPageShow()
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
-                ApplicationStore
+                Subscribtions.Add(ApplicationStore
                     .DistinctUntilChanged(state => state.PermissionState[RequiredPermission.Location])
-                    .Subscribe(OnIosPermissionChanged);
+                    .Subscribe(OnIosPermissionChanged));
             }
 
             if (Device.RuntimePlatform == Device.Android)
             {
-                ApplicationStore
+                Subscribtions.Add(ApplicationStore
                     .DistinctUntilChanged(state => state.LocationState.StatusName)
-                    .Subscribe(OnAndroidLocationChanged);
+                    .Subscribe(OnAndroidLocationChanged));
             }
         }
 

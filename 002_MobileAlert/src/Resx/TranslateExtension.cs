@@ -46,8 +46,8 @@ namespace MobileAlert.Resx
                 .Replace(@"<br>", "")
                 .Replace(@"<strong>", "")
                 .Replace(@"</strong>", System.Environment.NewLine)
-                .Replace(@"<p>", System.Environment.NewLine)
                 .Replace(@"</p><p>", System.Environment.NewLine)
+                .Replace(@"<p>", System.Environment.NewLine)
                 .Replace(@"</p>", System.Environment.NewLine)
                 .Replace(@"\", @"");
 

@@ -54,7 +54,7 @@ namespace MobileAlert.Settings
             set
             {
                 this.searchingCountry = value;
-                this.UpdateVisibleCountryList(this.searchingCountry);
+                this.UpdateVisibleCountryList(this.searchingCountry ?? string.Empty);
                 this.OnPropertyChanged(nameof(this.SearchingCountry));
                 // This assigns the same instance, so the setter returns early. The list view
                 // updates from the collection's own change events raised by Clear and Add.
