@@ -64,6 +64,17 @@ namespace MobileAlert.Tests
             }
         }
 
+        /// <summary>Waits for the app to store the setting's value, which it writes after the action that sets it.</summary>
+        private void WaitForSetting(string name, string value)
+        {
+            var stored = Path.Combine(dataFolder, "settings", name + ".json");
+            for (var attempt = 0; attempt < 50 && !(File.Exists(stored) && File.ReadAllText(stored) == value); attempt++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.Equal(value, File.ReadAllText(stored));
+        }
+
         [Fact]
         public void FirstStartAsksForTheTermsOnceThenShowsTheSetsOfThePosition()
         {
@@ -169,6 +180,7 @@ namespace MobileAlert.Tests
                 app.Send("tap GoToSettingsCommand");
                 app.WaitFor("PAGE SettingsPage");
                 app.Send("tap UseMapToLocateTappedCommand");
+                WaitForSetting("UseMapToLocate", "true");
                 app.Send("quit");
             }
 
@@ -228,12 +240,7 @@ namespace MobileAlert.Tests
                 Assert.EndsWith("-> 200", backend.WaitFor("DELETE phone number +48600100200"));
 
                 // The settings are cleared once the backend has answered.
-                var stored = Path.Combine(dataFolder, "settings", "PhoneNumber.json");
-                for (var attempt = 0; attempt < 50 && File.ReadAllText(stored) != "\"\""; attempt++)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
-                Assert.Equal("\"\"", File.ReadAllText(stored));
+                WaitForSetting("PhoneNumber", "\"\"");
             }
         }
 
