@@ -115,19 +115,9 @@ namespace MobileAlert.Config
             DispatchFirstPageBasedOnIsEulaAccepted();
 
             // Navigation is triggered only when the navigation stack changes, not on every state
-            // change. It moves pages, so a stack changed on another thread is navigated on the
-            // main thread.
+            // change. It moves pages, so it runs on the main thread: at once there, else posted to it.
             applicationStore.DistinctUntilChanged(state => new { state.NavigationState.NavigationStack }).Subscribe(state =>
-            {
-                if (ThreadUtils.IsOnMainThread)
-                {
-                    navigationService.Navigate();
-                }
-                else
-                {
-                    Device.BeginInvokeOnMainThread(navigationService.Navigate);
-                }
-            });
+                ThreadUtils.BeginInvokeOnMainThreadAsync<object, object>(_ => { navigationService.Navigate(); return null; }, null));
 
             // refresh categories if it is the first start and dependencies are met
             applicationStore.DistinctUntilChanged(state => new { state.LocationState }).Subscribe(state =>
