@@ -82,12 +82,10 @@ namespace Core.Navigation
                               .Build();
             }
 
-            if (action is GoToRootAction)
+            if (action is GoToRootAction goToRootAction)
             {
-                var goToRootActionAction = action as GoToRootAction;
-
                 newNavigationStack = new Stack<string>();
-                newNavigationStack.Push(goToRootActionAction.PageName);
+                newNavigationStack.Push(goToRootAction.PageName);
 
                 return Builder.Set(previousState, v => v.NavigationStack, newNavigationStack)
                               .Build();

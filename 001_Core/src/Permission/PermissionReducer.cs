@@ -14,9 +14,7 @@ namespace Core.Permission
         public IImmutableDictionary<RequiredPermission, AsyncOperationState<PermissionStatus>> Reduce(
             IImmutableDictionary<RequiredPermission, AsyncOperationState<PermissionStatus>> previousState,
             IAction action) {
-            if (action is GetPermissionStartAction) {
-                var getPermissionStartAction = action as GetPermissionStartAction;
-
+            if (action is GetPermissionStartAction getPermissionStartAction) {
                 return previousState.Select(p => {
                     if (p.Key == getPermissionStartAction.RequiredPermission) {
                         // While Getting, any Error from a previous run is left in place.
@@ -29,9 +27,7 @@ namespace Core.Permission
 
                     return p;
                 }).ToImmutableDictionary();
-            } else if (action is GetPermissionCompleteAction) {
-                var getPermissionCompleteAction = action as GetPermissionCompleteAction;
-
+            } else if (action is GetPermissionCompleteAction getPermissionCompleteAction) {
                 return previousState.Select(p => {
                     if (p.Key == getPermissionCompleteAction.RequiredPermission) {
                         // Value, Error and StatusName are all overwritten, so a success clears an
