@@ -13,15 +13,15 @@ namespace Core.Media
         /// </summary>
         public DeviceMediaState Reduce(DeviceMediaState previousState, IAction action)
         {
-            if (action is GetMediaCompleteAction takePhotoCompletedAction)
+            if (action is GetMediaCompleteAction getMediaCompleteAction)
             {
                 var newCollection = previousState.MediaCollection.ToList();
                 // Entries already held keep their provider type; only paths not held yet are added
                 // with the new one.
-                takePhotoCompletedAction.PhotoPaths
-                    .Except(previousState.MediaCollection.Select(collection => collection.Path))
+                getMediaCompleteAction.PhotoPaths
+                    .Except(previousState.MediaCollection.Select(media => media.Path))
                     .ToList()
-                    .ForEach(path => newCollection.Add(new DeviceMediaInfo(path, takePhotoCompletedAction.ProviderType)));
+                    .ForEach(path => newCollection.Add(new DeviceMediaInfo(path, getMediaCompleteAction.ProviderType)));
 
                 return Builder.Set(previousState, v => v.MediaCollection, newCollection.AsReadOnly())
                       .Set(v => v.StatusName, StatusName.Success)
@@ -31,10 +31,8 @@ namespace Core.Media
 
             if (action is GetMediaFailedAction getMediaFailedAction)
             {
-                var errorMessage = getMediaFailedAction.ErrorMessage;
-
                 return Builder.Set(previousState, v => v.StatusName, StatusName.Error)
-                              .Set(v => v.ErrorMessage, errorMessage)
+                              .Set(v => v.ErrorMessage, getMediaFailedAction.ErrorMessage)
                               .Build();
             }
 
@@ -58,7 +56,6 @@ namespace Core.Media
                 // Removes every entry with that path; an unknown path leaves the contents
                 // unchanged but still builds a new list.
                 var newCollection = previousState.MediaCollection
-                    .Select(media => media)
                     .Where(media => media.Path != removePhotoAction.PhotoPath).ToList();
 
                 return Builder.Set(previousState, v => v.MediaCollection, newCollection.AsReadOnly())
