@@ -26,8 +26,8 @@ namespace Core.Diagnostics
             }
             
             var propertiesDictionary = new Dictionary<string, string>();
-            JObject myObject = JObject.FromObject(instance);
-            foreach (var item in myObject)
+            JObject jsonObject = JObject.FromObject(instance);
+            foreach (var item in jsonObject)
             {
                 string key = item.Key;
                 var value = item.Value;

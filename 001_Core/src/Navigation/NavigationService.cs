@@ -32,8 +32,7 @@ namespace Core.Navigation
 
         private async Task<Page> GoBack()
         {
-            var page = await MainPage.Navigation.PopAsync(this.isAnimated);
-            return page;
+            return await MainPage.Navigation.PopAsync(this.isAnimated);
         }
 
         private async Task PopToRoot()

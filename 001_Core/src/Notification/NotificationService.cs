@@ -20,7 +20,7 @@ namespace Core.Notification
             this.ApplicationStore = applicationStore ?? throw new ArgumentNullException(nameof(applicationStore));
             this.AlertService = alertService ?? throw new ArgumentNullException(nameof(alertService));
 
-            ((IObservable<INotificationStateContainer>)this.ApplicationStore)
+            this.ApplicationStore
                 .DistinctUntilChanged(state => state.NotificationState)
                 .Subscribe(state =>
                 {

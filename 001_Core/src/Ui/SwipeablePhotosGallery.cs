@@ -196,8 +196,8 @@ namespace Core.Ui
 
         public async void OnSwipeLeft(View view)
         {
-            var previouscachedImage = mediaPlaceholderView.Children.ElementAtOrDefault(currentIndex) as CachedImage;
-            if ( previouscachedImage == null || currentIndex + 1 >= ItemSource.Count )
+            var previousCachedImage = mediaPlaceholderView.Children.ElementAtOrDefault(currentIndex) as CachedImage;
+            if ( previousCachedImage == null || currentIndex + 1 >= ItemSource.Count )
             {
                 return;
             }
@@ -213,21 +213,21 @@ namespace Core.Ui
 
             // TranslateTo leaves each image at ±500 after a swipe, so offsets are reset before
             // images are reused.
-            previouscachedImage.TranslationX = 0;
+            previousCachedImage.TranslationX = 0;
             currentCachedImage.TranslationX = 0;
             currentCachedImage.Opacity = 0;
             // The slide lasts 100 ms and the fades 300 ms, so indicators update after about 300
             // ms.
             await Task.WhenAll(
-                previouscachedImage.TranslateTo(-500, 0, 100), previouscachedImage.FadeTo(0, 300),
+                previousCachedImage.TranslateTo(-500, 0, 100), previousCachedImage.FadeTo(0, 300),
                 currentCachedImage.FadeTo(1, 300));
             RefreshMediaNumberIndicators(currentIndex);
         }
 
         public async void OnSwipeRight(View view)
         {
-            var previouscachedImage = mediaPlaceholderView.Children.ElementAtOrDefault(currentIndex) as CachedImage;
-            if ( currentIndex - 1 < 0 || previouscachedImage == null )
+            var previousCachedImage = mediaPlaceholderView.Children.ElementAtOrDefault(currentIndex) as CachedImage;
+            if ( currentIndex - 1 < 0 || previousCachedImage == null )
             {
                 return;
             }
@@ -239,11 +239,11 @@ namespace Core.Ui
                 return;
             }
 
-            previouscachedImage.TranslationX = 0;
+            previousCachedImage.TranslationX = 0;
             currentCachedImage.TranslationX = 0;
             currentCachedImage.Opacity = 0;
             await Task.WhenAll(
-                previouscachedImage.TranslateTo(500, 0, 100), previouscachedImage.FadeTo(0, 300),
+                previousCachedImage.TranslateTo(500, 0, 100), previousCachedImage.FadeTo(0, 300),
                 currentCachedImage.FadeTo(1, 300));
             RefreshMediaNumberIndicators(currentIndex);
         }
