@@ -179,8 +179,8 @@ namespace MobileAlert.CategorySet
                 .Subscribe(state =>
                 {
                     var statusName = state.CategoriesSetMetadata.StatusName;
-                    // The |= latches the flag. Once the sets have been Loaded or NoOp, a later
-                    // status such as Loading or Error never clears it.
+                    // The |= latches the flag. Once the status has been Success or NoOp, a later
+                    // status such as Getting or Error never clears it.
                     IsCategorySetFetched |= statusName == StatusName.Success || statusName == StatusName.NoOp;
                     if (!IsCategorySetFetched && CategorySetsMetadata == null)
                     {
@@ -208,7 +208,7 @@ namespace MobileAlert.CategorySet
                 });
             ApplicationStore.DistinctUntilChanged(state => state.LocationState.StatusName).Subscribe(state =>
             {
-                // Like the category flag, this latches true on the first Loaded and never resets.
+                // Like the category flag, this latches true on the first Success and never resets.
                 IsLocationFetched |= state.LocationState.StatusName == StatusName.Success;
                 if (!IsLocationFetched && CategorySetsMetadata == null)
                 {
@@ -302,8 +302,8 @@ namespace MobileAlert.CategorySet
                     isLocationErrorShown = true;
                 }
 
-                // iOS reports location switched off as permission NotAsked, and Android reports
-                // GPS off as the NoOutOfDate location status. Both start the same repeating toast,
+                // iOS reports location switched off as permission Disabled, and Android reports
+                // GPS off as the TurnedOff location status. Both start the same repeating toast,
                 // and isLocationToastShown prevents a second timer start.
                 var locationTurnedOffError = Device.RuntimePlatform == Device.iOS &&
                                              state.PermissionState[RequiredPermission.Location].Value ==

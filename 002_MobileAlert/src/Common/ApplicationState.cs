@@ -162,7 +162,7 @@ namespace MobileAlert.Common
 		}
 
 		/// <summary>
-		/// Builds the starting state. Most slices begin as NotStarted with null data, and slice
+		/// Builds the starting state. Most slices begin as Empty with null data, and slice
 		/// reducers must cope with those nulls.
 		/// </summary>
 		public static ApplicationState GetInitialState ()
@@ -180,7 +180,7 @@ namespace MobileAlert.Common
 
 			var locationState = new Core.Redux.AsyncOperationState<GeoLocation> (StatusName.Empty, null);
 
-			// All three required permissions start as NotStarted/Unknown, so a lookup by any of
+			// All three required permissions start as Empty/Unknown, so a lookup by any of
 			// them finds an entry from the first dispatch on.
 			var permissionState = new Dictionary< RequiredPermission, Core.Redux.AsyncOperationState<PermissionStatus> > {
 				{RequiredPermission.Location, new Core.Redux.AsyncOperationState<PermissionStatus> (StatusName.Empty, PermissionStatus.Unknown)},

@@ -347,9 +347,9 @@ namespace MobileAlert.Config
             locationPermissionSubscription = applicationStore.DistinctUntilChanged(state => new { state.PermissionState[RequiredPermission.Location].Value })
                 .Subscribe(state =>
                            {
-                               // The timer is started once, when permission first becomes Allowed.
+                               // The timer is started once, when permission first becomes Granted.
                                // The IsEnabled check prevents a second start after a repeated
-                               // Allowed value.
+                               // Granted value.
                                if (state.PermissionState[RequiredPermission.Location].Value == PermissionStatus.Granted &&
                                    !locationTimer.IsEnabled())
                                {

@@ -105,7 +105,7 @@ namespace MobileAlert.Incident
             if (action is PostIncidentPendingAction postIncidentPendingAction)
             {
                 // Progress steps go into the incident's sub-status while the outer status stays
-                // Pending.
+                // Getting.
                 var incidentState = Builder.Set(previousState.Value, i => i.PostIncidentSubStatus, postIncidentPendingAction.StatusName)
                                            .Build();
                 return Builder.Set(previousState, o => o.Value, incidentState)

@@ -266,7 +266,7 @@ namespace MobileAlert.Incident
                     }
 
                     var status = (state as IIncidentStateContainer).IncidentState.StatusName;
-                    // IsBusy is true only while the post is Pending. The label is reset to the
+                    // IsBusy is true only while the post's status is Getting. The label is reset to the
                     // initial message first, and the cases below then override it.
                     IsBusy = status == StatusName.Getting;
                     IsBusyLabel = AppResource.postIncidentInitialMessage;
@@ -347,8 +347,8 @@ namespace MobileAlert.Incident
                         return;
                     }
 
-                    // Any location status other than Done re-arms the flag, so the
-                    // missing-geolocation warning is shown at most once per Done status.
+                    // Any location status other than Success re-arms the flag, so the
+                    // missing-geolocation warning is shown at most once per Success status.
                     if ((state as ILocationStateContainer).LocationState.StatusName != StatusName.Success)
                     {
                         noPhotosGeolocationErrorShown = false;

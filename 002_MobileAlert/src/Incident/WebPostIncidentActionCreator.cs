@@ -48,7 +48,7 @@ namespace MobileAlert.Incident
 				Serilog.Log.Information("Send PostIncidentStartAction dispatched");
 
 				// The start action has already been dispatched, so a missing network still ends in
-				// a Failed completion and never leaves the pending state open.
+				// an Error completion and never leaves the pending state open.
 				if (!getState().ConnectivityState.IsNetworkAvailable)
 				{
 					dispatch(new PostIncidentCompleteAction(Core.Redux.StatusName.Error, new HttpRequestException()));

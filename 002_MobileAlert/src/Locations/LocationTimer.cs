@@ -54,8 +54,8 @@ namespace MobileAlert.Locations
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Major Code Smell", "S2696:Instance members should not write to \'static\' fields", Justification = "OnLocationTimeEvent is an event handling function")]
         public void Start()
         {
-            // While the status is ALERT, Start does nothing, so the timer keeps whatever state it
-            // had before the alert.
+            // While the media status is Getting, Start does nothing, so the timer keeps whatever
+            // state it had before the photo was asked for.
             if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to start the timer on victim screen, so return without starting it.
@@ -80,7 +80,7 @@ namespace MobileAlert.Locations
         /// </summary>
         public void Stop()
         {
-            // Do not stop while in ALERT
+            // Do not stop while the media status is Getting
             if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to stop the timer on victim screen, so return without stopping it.

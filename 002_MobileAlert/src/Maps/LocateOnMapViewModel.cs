@@ -176,7 +176,7 @@ namespace MobileAlert.Maps
             if (state.LocationState != null)
             {
                 // Coordinates count while still in progress, so the map moves as soon as a first
-                // fix exists, not only on Complete.
+                // fix exists, not only on Success.
                 if ((isStatusLocationReceived || (isStatusLocationFetching && isLocation)))
                 {
                     // The map is centred only once per Initialize/Destroy cycle, so later updates

@@ -47,7 +47,7 @@ namespace MobileAlert.Settings
             CountryValidationResult = true;
 
             // Every change of delete status maps to the busy flag, so the spinner runs only while
-            // Loading; a Fail also raises a long toast with the delete error text.
+            // Deleting; an Error also raises a long toast with the delete error text.
             ApplicationStore
                 .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus)
                 .Subscribe(state =>
