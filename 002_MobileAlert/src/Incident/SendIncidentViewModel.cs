@@ -158,7 +158,7 @@ namespace MobileAlert.Incident
             // store.
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new { (state as IDeviceMediaStateContainer).DeviceMediaState })
+                    new { state.DeviceMediaState })
                 .Subscribe(async state =>
                 {
                     if (state.DeviceMediaState == null)
@@ -228,44 +228,44 @@ namespace MobileAlert.Incident
             // comment is shown as an empty string.
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {Comment = (state as IIncidentStateContainer)?.IncidentState.Value.Comment})
+                    new {Comment = state?.IncidentState.Value.Comment})
                 .Subscribe(state =>
                 {
-                    if ((state as IIncidentStateContainer)?.IncidentState == null)
+                    if (state?.IncidentState == null)
                     {
                         return;
                     }
 
-                    var comment = (state as IIncidentStateContainer)?.IncidentState.Value.Comment ?? string.Empty;
+                    var comment = state?.IncidentState.Value.Comment ?? string.Empty;
                     this.Comment = comment;
                 });
 
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {(state as IIncidentStateContainer)?.IncidentState.Value})
+                    new {state?.IncidentState.Value})
                 .Subscribe(state =>
                 {
-                    if ((state as IIncidentStateContainer)?.IncidentState.Value == null)
+                    if (state?.IncidentState.Value == null)
                     {
                         return;
                     }
 
                     // Category names may contain "<br>" tags; each one becomes a newline for the
                     // title.
-                    this.PageTitle = Regex.Replace((state as IIncidentStateContainer)?.IncidentState.Value?.Category?.Name ?? string.Empty, "(<br>)", "\n");
+                    this.PageTitle = Regex.Replace(state?.IncidentState.Value?.Category?.Name ?? string.Empty, "(<br>)", "\n");
                });
 
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {(state as IIncidentStateContainer)?.IncidentState.StatusName})
+                    new {state?.IncidentState.StatusName})
                 .Subscribe(state =>
                 {
-                    if ((state as IIncidentStateContainer)?.IncidentState == null)
+                    if (state?.IncidentState == null)
                     {
                         return;
                     }
 
-                    var status = (state as IIncidentStateContainer).IncidentState.StatusName;
+                    var status = state.IncidentState.StatusName;
                     // IsBusy is true only while the post's status is Getting. The label is reset to the
                     // initial message first, and the cases below then override it.
                     IsBusy = status == StatusName.Getting;
@@ -282,7 +282,7 @@ namespace MobileAlert.Incident
                             break;
                         case StatusName.Error:
                             IsBusyLabel = string.Empty;
-                            switch ((state as IIncidentStateContainer).IncidentState.Value.PostIncidentErrorSubStatus)
+                            switch (state.IncidentState.Value.PostIncidentErrorSubStatus)
                             {
                                 // None together with Error means the failure was not narrowed
                                 // down, so a general server error is shown. Any other sub status
@@ -317,15 +317,15 @@ namespace MobileAlert.Incident
             // photo step. Other values leave it unchanged.
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {(state as IIncidentStateContainer)?.IncidentState.Value.PostIncidentSubStatus})
+                    new {state?.IncidentState.Value.PostIncidentSubStatus})
                 .Subscribe(state =>
                 {
-                    if ((state as IIncidentStateContainer)?.IncidentState == null)
+                    if (state?.IncidentState == null)
                     {
                         return;
                     }
 
-                    var status = (state as IIncidentStateContainer).IncidentState.Value.PostIncidentSubStatus;
+                    var status = state.IncidentState.Value.PostIncidentSubStatus;
                     switch (status)
                     {
                         case PostIncidentPendingAction.PostIncidentSubStatus.SendingDataStarted:
@@ -339,17 +339,17 @@ namespace MobileAlert.Incident
 
             ApplicationStore
                 .DistinctUntilChanged(state =>
-                    new {(state as ILocationStateContainer).LocationState.StatusName})
+                    new {state.LocationState.StatusName})
                 .Subscribe(state =>
                 {
-                    if ((state as ILocationStateContainer)?.LocationState == null)
+                    if (state?.LocationState == null)
                     {
                         return;
                     }
 
                     // Any location status other than Success re-arms the flag, so the
                     // missing-geolocation warning is shown at most once per Success status.
-                    if ((state as ILocationStateContainer).LocationState.StatusName != StatusName.Success)
+                    if (state.LocationState.StatusName != StatusName.Success)
                     {
                         noPhotosGeolocationErrorShown = false;
                     }
@@ -357,7 +357,7 @@ namespace MobileAlert.Incident
                     {
                         // Warns only when photos exist but the finished location lookup produced
                         // no position.
-                        if (SelectedPhotos.Count > 0 && (state as ILocationStateContainer).LocationState.Value == null && !this.noPhotosGeolocationErrorShown)
+                        if (SelectedPhotos.Count > 0 && state.LocationState.Value == null && !this.noPhotosGeolocationErrorShown)
                         {
                             notificationService.ShowNotification(AppResource.photosGeolocationMissingError, AppResource.photosGeolocationMissingErrorTitle, "OK");
                             noPhotosGeolocationErrorShown = true;

@@ -4,7 +4,6 @@ namespace MobileAlert.Locations
     using System.Timers;
 
     using Core.Location;
-    using Core.Media;
     using Core.Redux;
     using MobileAlert.Common;
 
@@ -56,7 +55,7 @@ namespace MobileAlert.Locations
         {
             // While the media status is Getting, Start does nothing, so the timer keeps whatever
             // state it had before the photo was asked for.
-            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
+            if (this.ApplicationStore.GetState().DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to start the timer on victim screen, so return without starting it.
                 return;
@@ -81,7 +80,7 @@ namespace MobileAlert.Locations
         public void Stop()
         {
             // Do not stop while the media status is Getting
-            if (((IDeviceMediaStateContainer)this.ApplicationStore.GetState()).DeviceMediaState.StatusName == StatusName.Getting)
+            if (this.ApplicationStore.GetState().DeviceMediaState.StatusName == StatusName.Getting)
             {
                 // Shouldn't be able to stop the timer on victim screen, so return without stopping it.
                 return;

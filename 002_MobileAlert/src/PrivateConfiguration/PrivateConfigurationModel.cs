@@ -54,10 +54,9 @@ namespace MobileAlert.PrivateConfiguration
             this.notificationService = notificationService ?? throw new ArgumentNullException(nameof(notificationService));
 
             // Compares by reference, so a new Tokens sequence from the reducer refreshes the list,
-            // while actions that return the same state do not; the state must implement
-            // IPrivateConfigurationStoreStateContainer or the cast yields null.
-            ApplicationStore.DistinctUntilChanged(state => (state as IPrivateConfigurationStoreStateContainer).PrivateConfigurationStoreState.Tokens).Subscribe(state => {
-                var privateConfigurationTokens = (state as IPrivateConfigurationStoreStateContainer).PrivateConfigurationStoreState.Tokens;
+            // while actions that return the same state do not.
+            ApplicationStore.DistinctUntilChanged(state => state.PrivateConfigurationStoreState.Tokens).Subscribe(state => {
+                var privateConfigurationTokens = state.PrivateConfigurationStoreState.Tokens;
 
                 // A store without tokens still shows an empty list rather than a null Items.
                 if (privateConfigurationTokens == null)

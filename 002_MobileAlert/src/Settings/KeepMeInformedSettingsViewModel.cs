@@ -12,7 +12,6 @@ using Core.Toasts;
 using Core.Navigation;
 using Core.Redux;
 using MobileAlert.Error;
-using MobileAlert.DeviceData;
 using MobileAlert.Incident;
 using MobileAlert.Navigation;
 
@@ -49,51 +48,51 @@ namespace MobileAlert.Settings
             // Every change of delete status maps to the busy flag, so the spinner runs only while
             // Deleting; an Error also raises a long toast with the delete error text.
             ApplicationStore
-                .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus)
+                .DistinctUntilChanged(state => state.SettingsState.DeletingPhoneNumberStatus)
                 .Subscribe(state =>
                 {
-                    if (((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Error)
+                    if (state.SettingsState.DeletingPhoneNumberStatus == StatusName.Error)
                     {
                         toastMessagesService.ShowLongAlert(AppResource.keepMeInformedDataDeleteError);
                     }
 
-                    IsBusy = ((ISettingsStateContainer)state).SettingsState.DeletingPhoneNumberStatus == StatusName.Deleting;
+                    IsBusy = state.SettingsState.DeletingPhoneNumberStatus == StatusName.Deleting;
                 });
 
             ApplicationStore
-                .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.KeepMeInformed)
+                .DistinctUntilChanged(state => state.SettingsState.KeepMeInformed)
                 .Subscribe(state =>
                 {
                     // The guard keeps the setter from running, and so from writing the same value
                     // back to the store, when the store already agrees with the view model.
-                    if (KeepMeInformed != ((ISettingsStateContainer)state).SettingsState.KeepMeInformed.Value)
+                    if (KeepMeInformed != state.SettingsState.KeepMeInformed.Value)
                     {
-                        KeepMeInformed = ((ISettingsStateContainer)state).SettingsState.KeepMeInformed.Value;
+                        KeepMeInformed = state.SettingsState.KeepMeInformed.Value;
                     }
                     // The toggle flag always mirrors the store, even when KeepMeInformed was
                     // already equal, so the tap handler reads the stored state.
-                    KeepMeInformedIsToggled = ((ISettingsStateContainer)state).SettingsState.KeepMeInformed.Value;
+                    KeepMeInformedIsToggled = state.SettingsState.KeepMeInformed.Value;
                 });
 
             ApplicationStore
-                .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.PhoneCode)
+                .DistinctUntilChanged(state => state.SettingsState.PhoneCode)
                 .Subscribe(state =>
                 {
-                    CallPrefix = ((ISettingsStateContainer)state).SettingsState.PhoneCode.Value;
+                    CallPrefix = state.SettingsState.PhoneCode.Value;
                 });
 
             ApplicationStore
-                .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.PhoneNumber)
+                .DistinctUntilChanged(state => state.SettingsState.PhoneNumber)
                 .Subscribe(state =>
                 {
-                    PhoneNumber = ((ISettingsStateContainer)state).SettingsState.PhoneNumber.Value;
+                    PhoneNumber = state.SettingsState.PhoneNumber.Value;
                 });
 
             ApplicationStore
-                .DistinctUntilChanged(state => ((ISettingsStateContainer)state).SettingsState.Country)
+                .DistinctUntilChanged(state => state.SettingsState.Country)
                 .Subscribe(state =>
                 {
-                    var stateCountry = ((ISettingsStateContainer)state).SettingsState.Country.Value;
+                    var stateCountry = state.SettingsState.Country.Value;
                     // A null country from the store becomes the empty string, and Country
                     // therefore never holds null after this runs.
                     Country = stateCountry ?? string.Empty;
@@ -204,7 +203,7 @@ namespace MobileAlert.Settings
         {
             // Names must be unique here; a repeated name makes Add throw and stops the
             // constructor.
-            foreach (var country in ((IDeviceDataStateContainer)ApplicationStore.GetState()).DeviceDataState.CountriesList)
+            foreach (var country in ApplicationStore.GetState().DeviceDataState.CountriesList)
             {
                 if (country?.Name != null)
                     countriesDictionary.Add(country.Name, country.PhoneCode);
@@ -266,7 +265,7 @@ namespace MobileAlert.Settings
         /// </summary>
         private void SaveAllKeepMeInformedSection()
         {
-            var settingsState = ((ISettingsStateContainer)ApplicationStore.GetState()).SettingsState;
+            var settingsState = ApplicationStore.GetState().SettingsState;
 
             if (settingsState.KeepMeInformed.Value != keepMeInformed)
             {
@@ -297,7 +296,7 @@ namespace MobileAlert.Settings
         {
             try
             {
-                ((IStore<ISettingsStateContainer>)ApplicationStore).Dispatch(settingsActionCreator.WriteSetting<object>(settingKey, settingValue));
+                ApplicationStore.Dispatch(settingsActionCreator.WriteSetting<object>(settingKey, settingValue));
             }
             catch (Exception ex)
             {
