@@ -10,9 +10,9 @@ namespace MobileAlert.DeviceData
     {
         public IEnumerable<Country> Reduce(IEnumerable<Country> previousState, IAction action)
         {
-            if (action is SetCountriesListAction)
+            if (action is SetCountriesListAction setCountriesListAction)
             {
-                return (action as SetCountriesListAction).Countries;
+                return setCountriesListAction.Countries;
             }
 
             return previousState;

@@ -10,9 +10,9 @@ namespace MobileAlert.DeviceData
     {
         public CultureInfo Reduce(CultureInfo previousState, IAction action)
         {
-            if (action is SetDeviceCultureAction)
+            if (action is SetDeviceCultureAction setDeviceCultureAction)
             {
-                return (action as SetDeviceCultureAction).DeviceCultureInfo;
+                return setDeviceCultureAction.DeviceCultureInfo;
             }
             return previousState;
         }

@@ -12,10 +12,8 @@ namespace MobileAlert.Error
     {
         public ErrorState Reduce(ErrorState previousState, IAction action)
         {
-            if (action is SetNewErrorAction)
+            if (action is SetNewErrorAction setNewErrorAction)
             {
-                var setNewErrorAction = action as SetNewErrorAction;
-
                 return previousState
                     .Set(v => v.Message, setNewErrorAction.Message)
                     .Set(v => v.Exception, setNewErrorAction.Exception)

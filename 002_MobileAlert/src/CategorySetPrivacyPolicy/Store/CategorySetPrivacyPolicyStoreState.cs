@@ -22,10 +22,9 @@ namespace MobileAlert.CategorySetPrivacyPolicy.Store
         /// </summary>
         public bool Equals(CategorySetPrivacyPolicyStoreState obj)
 		{
-			var stateObj = obj as CategorySetPrivacyPolicyStoreState;
-			return stateObj != null && 
+			return obj != null && 
 					EqualityComparer<IEnumerable<CategorySetPrivacyPolicyAcceptation>>.Default.
-						Equals(Acceptations, stateObj.Acceptations);
+						Equals(Acceptations, obj.Acceptations);
 		}
 
 		public override int GetHashCode()
