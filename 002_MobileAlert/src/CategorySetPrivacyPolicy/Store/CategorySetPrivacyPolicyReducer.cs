@@ -20,23 +20,23 @@ namespace MobileAlert.CategorySetPrivacyPolicy.Store
             {
                 // Appends without checking for duplicates, so accepting the same policy twice
                 // stores two entries.
-                case CategorySetPrivacyPolicyAcceptedAction cspaReducer:
+                case CategorySetPrivacyPolicyAcceptedAction acceptedAction:
                     if (previousState.Acceptations == null)
                     {
                         // A null list is seeded with a single acceptance rather than being copied.
-                        return Builder.Set(previousState, v => v.Acceptations, (IEnumerable<CategorySetPrivacyPolicyAcceptation>)new[] { cspaReducer.Acceptation })
+                        return Builder.Set(previousState, v => v.Acceptations, new[] { acceptedAction.Acceptation })
                                 .Build();
                     }
 
                     // Copies into a new list so the previous state's sequence is never mutated.
                     var acceptations = previousState.Acceptations.ToList();
-                    acceptations.Add(cspaReducer.Acceptation);
+                    acceptations.Add(acceptedAction.Acceptation);
 
-                    return Builder.Set(previousState, v => v.Acceptations, (IEnumerable<CategorySetPrivacyPolicyAcceptation>)acceptations)
+                    return Builder.Set(previousState, v => v.Acceptations, acceptations)
                         .Build();
-                case SetCategorySetPrivacyPolicyAction cspaReducer:
+                case SetCategorySetPrivacyPolicyAction setAction:
                     // Replaces the whole list with the action's value, which may be null.
-                    return Builder.Set(previousState, v => v.Acceptations, cspaReducer.Acceptations)
+                    return Builder.Set(previousState, v => v.Acceptations, setAction.Acceptations)
                                 .Build();
                 default:
                     // Unknown actions return the same instance, so callers can detect "no change"
