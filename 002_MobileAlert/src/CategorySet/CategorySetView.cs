@@ -49,12 +49,12 @@ namespace MobileAlert.CategorySet
             if (ItemTemplate == null)
                 return null;
 
-            var createContent = ItemTemplate.CreateContent();
+            var content = ItemTemplate.CreateContent();
 
-            var viewAsView = createContent as View;
+            var viewAsView = content as View;
             // The template may build a bare View or a ViewCell; for a ViewCell its inner View is
             // used.
-            var view = (viewAsView ?? ((ViewCell)createContent).View);
+            var view = (viewAsView ?? ((ViewCell)content).View);
 
             view.BindingContext = item;
             return view;
@@ -63,16 +63,16 @@ namespace MobileAlert.CategorySet
         static void ItemSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var sView = ((CategorySetView)bindable);
-            var itemTemplate = ((ICollection)newValue)?.Cast<Category>();
+            var categories = ((ICollection)newValue)?.Cast<Category>();
 
             int i = 0;
             // A null source leaves the current children as they are.
-            if (itemTemplate != null && sView!=null)
+            if (categories != null && sView!=null)
             {
                 // Clear first so that a new source replaces the shown items instead of being
                 // appended to them.
                 sView.Children.Clear();
-                foreach (var category in itemTemplate.OrderBy(category => category.DisplayOrder))
+                foreach (var category in categories.OrderBy(category => category.DisplayOrder))
                 {
                     var view = sView.CreateViewFor(category);
                     ((CategoryView)view).CategoryButtonBackground.BackgroundColor = sView.ItemColorsArray[i];

@@ -29,17 +29,17 @@ namespace MobileAlert.CategorySet
 
             // Every mock set shares one privacy policy object. The inputs are ignored, so
             // location, culture and tokens may be anything.
-            var sit = new CategorySetPrivacyPolicy("fakeUrl", "0");
+            var privacyPolicy = new CategorySetPrivacyPolicy("fakeUrl", "0");
 
             for (int i = 0; i <= 30; i++)
             {
                 categoriesList.Add(new Category(i, $"mock_{i}", string.Empty, null, i, null));
             }
 
-            var categories = new List<CategorySetMetadataItem>() { new CategorySetMetadataItem(1, "1", categoriesList, 1, "Demko 1", sit), new CategorySetMetadataItem(2, "2", categoriesList, 2, "Demko 2", sit) };
+            var categorySets = new List<CategorySetMetadataItem>() { new CategorySetMetadataItem(1, "1", categoriesList, 1, "Demko 1", privacyPolicy), new CategorySetMetadataItem(2, "2", categoriesList, 2, "Demko 2", privacyPolicy) };
 
             // Task.FromResult completes at once, so this method never yields.
-            return await Task.FromResult(categories);
+            return await Task.FromResult(categorySets);
         }
 
     }

@@ -206,9 +206,9 @@ namespace MobileAlert.Maps
             }
             
             var forcePermissionCalled = state.SettingsState.LocatePermissionCalledNumber.Value;
-            var agreed = state.PermissionState[RequiredPermission.Location].Value;
+            var locationPermission = state.PermissionState[RequiredPermission.Location].Value;
 
-            if (agreed == PermissionStatus.Restricted)
+            if (locationPermission == PermissionStatus.Restricted)
             {
                 isNewIosPermissionCycle = true;
                 return;
@@ -216,7 +216,7 @@ namespace MobileAlert.Maps
 
             // The forced prompt runs at most twice across launches (the counter is saved as a
             // setting) and at most once per cycle.
-            if (agreed == PermissionStatus.Unknown && 
+            if (locationPermission == PermissionStatus.Unknown && 
                 forcePermissionCalled < 2 && 
                 isNewIosPermissionCycle)
             {
@@ -239,7 +239,7 @@ namespace MobileAlert.Maps
                 return;
             }
 
-            if (agreed == PermissionStatus.Granted)
+            if (locationPermission == PermissionStatus.Granted)
             {
                 CancelLocationTurnedOffAlert();
             }

@@ -16,14 +16,14 @@ namespace MobileAlert.Navigation
         {
             return new ActionsCreator<IApplicationState>((dispatch, getState) =>
             {
-                var store = getState();
+                var state = getState();
 
-                var categorySetPrivacyPolicyAcceptations = store.CategorySetPrivacyPolicyStoreState.Acceptations;
-                var currentCategorySetId = store.IncidentState.Value.CategorySetId;
+                var categorySetPrivacyPolicyAcceptations = state.CategorySetPrivacyPolicyStoreState.Acceptations;
+                var currentCategorySetId = state.IncidentState.Value.CategorySetId;
 
                 // With no metadata for the current set, version and url become empty, and no
                 // privacy policy page is shown.
-                var metadata = store.CategoriesSetMetadata.Value.Items.FirstOrDefault(item => item.Id == currentCategorySetId);
+                var metadata = state.CategoriesSetMetadata.Value.Items.FirstOrDefault(item => item.Id == currentCategorySetId);
 
                 var version = metadata?.PrivacyPolicy?.Version ?? string.Empty;
                 var url = metadata?.PrivacyPolicy?.Url ?? string.Empty;
@@ -44,9 +44,9 @@ namespace MobileAlert.Navigation
                     return;
                 }
 
-                var useMapToLocate = store.SettingsState.UseMapToLocate.Value;
+                var useMapToLocate = state.SettingsState.UseMapToLocate.Value;
 
-                var location = store.LocationState.Value;
+                var location = state.LocationState.Value;
                 Log.Information("Incident location on categories {0}", location);
 
                 // The map page opens when the setting asks for it, when there is no fix, or when
