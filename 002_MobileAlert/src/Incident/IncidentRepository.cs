@@ -34,7 +34,7 @@ namespace MobileAlert.Incident
 
         public IncidentRepository(HttpClient httpClient, IUrlRepository urlRepository, JsonSerializer jsonSerializer, IEZCompress1 imageCompressor)
         {
-            this.httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient)); ;
+            this.httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient));
             this.urlRepository = urlRepository ?? throw new ArgumentNullException(nameof(urlRepository));
             this.jsonSerializer = jsonSerializer ?? throw new ArgumentNullException(nameof(jsonSerializer));
             this.imageCompressor = imageCompressor ?? throw new ArgumentNullException(nameof(imageCompressor));
@@ -46,8 +46,8 @@ namespace MobileAlert.Incident
             var requestUri = new Uri(urlRepository.GetIncidentRequestUrl(incident.Category.PrivateCode, incident.Organization));
             // The token cancels the post after 45 seconds; a cancellation lands in the catch and
             // returns false.
-            var tcs = new CancellationTokenSource(CancellationTimeMs);
-            var token = tcs.Token;
+            var cts = new CancellationTokenSource(CancellationTimeMs);
+            var token = cts.Token;
             try
             {
                 var serializedIncident = JObject.FromObject(incident, jsonSerializer).ToString();
