@@ -77,7 +77,6 @@ namespace MobileAlert.CategorySet
             CategoryButtonBackground = new Frame {HasShadow = false, CornerRadius = 60};
 
             // init Pressed button
-            var content = BindingContext;
             categoryButton = new Frame { BackgroundColor = Color.Transparent, Content = new Grid {Children = {predefinedIcon}}};
 
             grid.Children.Add(CategoryButtonBackground);
@@ -95,11 +94,9 @@ namespace MobileAlert.CategorySet
         {
             base.OnBindingContextChanged();
 
-            object bindedObject = BindingContext;
-
             // Any binding context that is not a Category leaves the tile unchanged, keeping
             // whatever icon and name it showed before.
-            if (!(bindedObject is Category category))
+            if (!(BindingContext is Category category))
             {
                 return;
             }

@@ -236,8 +236,7 @@ namespace MobileAlert.Incident
                         return;
                     }
 
-                    var comment = state?.IncidentState.Value.Comment ?? string.Empty;
-                    this.Comment = comment;
+                    this.Comment = state?.IncidentState.Value.Comment ?? string.Empty;
                 });
 
             ApplicationStore

@@ -39,11 +39,6 @@ namespace MobileAlert.Incident
 		{
 			return async (dispatch, getState) =>
 			{
-				// These two locals are read and never used afterward. GetIncidentsToSend reads the
-				// state again on its own.
-				var incidentState = getState().IncidentState.Value;
-				var settingsState = getState().SettingsState;
-
 				dispatch(new PostIncidentStartAction());
 				Serilog.Log.Information("Send PostIncidentStartAction dispatched");
 
@@ -127,9 +122,9 @@ namespace MobileAlert.Incident
 		{
 			Serilog.Log.Information("Sending incident without photo");
 			dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingDataStarted));
-			var resultTask = await Task.Run(() => incidentRepository.CreateIncidentAsync(incident));
+			var isIncidentCreated = await Task.Run(() => incidentRepository.CreateIncidentAsync(incident));
 			dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingDataCompleted));
-			return resultTask;
+			return isIncidentCreated;
 		}
 
 		private async Task<Tuple<bool, bool>> SendSingleIncidentWithPhoto(MobileAlert.Incident.Incident incident, Core.Redux.Dispatcher dispatch)
@@ -144,18 +139,18 @@ namespace MobileAlert.Incident
 			dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingDataStarted));
 			var isIncidentCreated = await Task.Run(() => incidentRepository.CreateIncidentAsync(incidentToSend));
 			dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingDataCompleted));
-			var resultTask = false;
+			var isPhotoCreated = false;
 
 			// The photo is uploaded only after the incident record is accepted. When creation
 			// fails, Item2 stays false.
 			if (isIncidentCreated)
 			{
 				dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingPhotoStarted));
-				resultTask = await Task.Run(() => incidentRepository.CreatePhoto(incident.PhotoPath, fileGuid, incident.Organization));
+				isPhotoCreated = await Task.Run(() => incidentRepository.CreatePhoto(incident.PhotoPath, fileGuid, incident.Organization));
 				dispatch(new PostIncidentPendingAction(PostIncidentPendingAction.PostIncidentSubStatus.SendingPhotoCompleted));
 			}
 
-			return new Tuple<bool, bool>(isIncidentCreated, resultTask);
+			return new Tuple<bool, bool>(isIncidentCreated, isPhotoCreated);
 		}
 
 		/// <summary>

@@ -22,16 +22,14 @@ namespace MobileAlert.PrivateConfiguration.AddNewTokenPage
                 {
                     // A null name from the store becomes empty so the entry binding and the
                     // enabled check never see null.
-                    var tokenName = state.PrivateConfigurationStoreState.TokenName ?? string.Empty;
-                    TokenName = tokenName;
+                    TokenName = state.PrivateConfigurationStoreState.TokenName ?? string.Empty;
                 });
 
             applicationStore
                 .DistinctUntilChanged(state => state.PrivateConfigurationStoreState.TokenValue)
                 .Subscribe(state =>
                 {
-                    var tokenValue = state.PrivateConfigurationStoreState.TokenValue ?? string.Empty;
-                    TokenValue = tokenValue;
+                    TokenValue = state.PrivateConfigurationStoreState.TokenValue ?? string.Empty;
                 });
         }
 
