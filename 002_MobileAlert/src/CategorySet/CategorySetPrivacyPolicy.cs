@@ -50,9 +50,9 @@ namespace MobileAlert.CategorySet
             hashCode = hashCode * -1541134295 + EqualityComparer<string>.Default.GetHashCode(Version);
             return hashCode;
         }
-        public static bool operator ==(CategorySetPrivacyPolicy wheelPrivacyPolicy1, CategorySetPrivacyPolicy wheelPrivacyPolicy2)
+        public static bool operator ==(CategorySetPrivacyPolicy item1, CategorySetPrivacyPolicy item2)
         {
-            return EqualityComparer<CategorySetPrivacyPolicy>.Default.Equals(wheelPrivacyPolicy1, wheelPrivacyPolicy2);
+            return EqualityComparer<CategorySetPrivacyPolicy>.Default.Equals(item1, item2);
         }
 
         public static bool operator !=(CategorySetPrivacyPolicy item1, CategorySetPrivacyPolicy item2)

@@ -34,7 +34,7 @@ namespace MobileAlert.Web
             // Rejects both null and any other type, since the "as" cast yields null for either.
             if (initialData == null)
             {
-                throw new ArgumentException("Parameter should be not null and of type WebPageParameter");
+                throw new ArgumentException("Parameter should be not null and of type WebPageState");
             }
 
             var page = new WebPage();

@@ -25,7 +25,7 @@ namespace MobileAlert.CategorySetPrivacyPolicy.Page
 
             if (parameter == null)
             {
-                throw new System.ArgumentException("Parameter should be not null and of type WebPageParameter");
+                throw new System.ArgumentException("Parameter should be not null and of type WebPageState");
             }
 
             if (parameter.Version == null)
